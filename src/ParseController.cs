@@ -1,0 +1,454 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Linq;
+using Parse;
+
+/// <summary>
+/// このクラスはPersistentプロパティで登録するので、awakeではシングルトンを行わない。
+/// lazyによるシングルトンを採用しています
+/// </summary>
+public class ParseController
+{
+	public ParseController()
+	{
+        IvyCloud.Instance.GetUid();
+        //向こうのプロパティが変わればこちらのプロパティも変わしていく
+        GameDataInfo.Instance.TopRunData.onCountryChange += new TopRunData.OnCountryChangedEvent(OnCountryChange);
+	}
+
+    //指定されるクラスのオブジェクト数を非同期で取ることができます
+    public Task<int> GetCountExists(string className,string key)
+    {
+        var q = new ParseQuery<ParseObject>(className).WhereExists(key);
+        return q.CountAsync();
+    }
+
+    public Task<int> GetCountLessThan(string className, string key,object value)
+    {
+        var q = new ParseQuery<ParseObject>(className).WhereLessThan(key, value);
+        return q.CountAsync();
+    }
+
+    public Task<int> GetCountGreaterThan(string className, string key, object value)
+    {
+        var q = new ParseQuery<ParseObject>(className).WhereGreaterThan(key, value);
+        return q.CountAsync();
+    }
+
+    public Task<int> GetCountEqalTo(string className, string key, object value)
+    {
+        var q = new ParseQuery<ParseObject>(className).WhereEqualTo(key, value);
+        return q.CountAsync();
+    }
+
+    private static ParseController _instance;
+
+    private ParseUser user;
+    /// <summary>
+    /// has registered parse server
+    /// </summary>
+    private bool hasRegister;
+    /// <summary>
+    /// has logging
+    /// </summary>
+    private bool hasLogged;
+    /// <summary>
+    /// has records in parse for this player
+    /// </summary>
+    private ParseObject po;
+    private bool result;
+    private bool waiting;
+    private bool hasInited;
+    
+    /// <summary>
+    /// 获取单例类
+    /// </summary>
+    public static ParseController Instance
+	{
+		get
+		{
+			if (_instance == null)
+			{
+				//new方法排在第一位,实例化本类，调用构造函数
+				_instance=new ParseController();
+			}
+			
+			return _instance;
+		}
+	}
+
+    public Task RegisterUser(string country = "NOTSET")
+    {
+        //まずはユーザーネームを作る
+        DateTime date = DateTime.UtcNow;
+        var val = new System.Random((int)date.Ticks);
+        string username = "Player" + val.Next(10, 99) + val.Next(10, 99) + val.Next(10, 99);
+
+        user = new ParseUser()
+        {
+            Username = username,
+            Password = "666"
+        };
+        user["UID"] = IvyCloud.Instance.UID;
+        user["Country"] = GameDataInfo.Instance.TopRunData.Country;
+
+        var source = new CancellationTokenSource();
+        
+        Task t;
+        try
+        {
+            waiting = true;
+            t = user.SignUpAsync(source.Token);
+        }
+        catch //用戶名重複了
+        {
+            source.Cancel();
+            val = new System.Random((int)DateTime.UtcNow.Ticks);
+            user.Username = "Player" + val.Next(10, 99) + val.Next(10, 99) + val.Next(10, 99);
+
+            source = new CancellationTokenSource();
+            t = user.SignUpAsync(source.Token);
+        }
+        
+        return t;
+    }
+
+    private void RegisterContinueWith(Task task)
+    {
+        waiting = false;
+        if (task.IsCompleted)
+        {
+            if (!task.IsFaulted)
+            {
+                hasRegister = true;
+                hasLogged = true;
+                
+            }
+            else
+            {
+                hasRegister = false;
+            }
+        }
+    }
+
+    /// <summary>
+    /// logging with name and password
+    /// </summary>
+    /// <param name="name"></param>
+    /// <param name="password"></param>
+    public void LoggingIn(string name, string password)
+    {
+        waiting = true;
+        ParseUser.LogInAsync(name, password).ContinueWith((t) =>
+        {
+            waiting = false;
+            if (t.IsFaulted || t.IsCanceled)
+            {
+                //如果发生错误就是之前没成功登陆过，不操作
+            }
+            else
+            {
+                hasLogged = true;
+                user = t.Result;
+                if(user.Get<string>("Country") != GameDataInfo.Instance.TopRunData.Country)
+                {
+                    OnCountryChange(GameDataInfo.Instance.TopRunData.Country);
+                }
+            }
+        });
+    }
+
+    /// <summary>
+    /// デフォルトでログイン
+    /// </summary>
+    public void Init(string country = "NOTSET", Action<bool> callback = null)
+    {
+        user = ParseUser.CurrentUser;
+        hasLogged = hasRegister = user != null;
+        waiting = false;
+        if (user != null)
+        {
+            return;
+        }
+
+        CheckIfRegister(callback);
+    }
+
+    /// <summary>
+    /// 检查是否尚未完全登录且不在等待中
+    /// </summary>
+    /// <returns></returns>
+    public bool Check()
+    {
+        if ((!hasRegister || !hasLogged) && !waiting)
+        {
+            return true;
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// ParseServer上に登録されるかどうか？
+    /// </summary>
+    public bool HasRegister
+    {
+        get
+        {
+            return hasRegister;
+        }
+    }
+
+    /// <summary>
+    /// parseserverから返事待ち
+    /// </summary>
+    public bool IsInWaiting()
+    {
+        return waiting;
+    }
+
+
+    /// <summary>
+    /// uid上にアカウントがあるかどうか
+    /// </summary>
+    /// <param name="callback"></param>
+    public void CheckIfRegister(Action<bool> callback = null)
+    {
+        waiting = true;
+        ParseUser.Query.WhereEqualTo("UID", IvyCloud.Instance.UID).FindAsync().ContinueWith(t =>
+        {
+            hasInited = true;
+
+            var result = t.Result;
+            foreach (var u in result)
+            {
+                if (user == null)
+                {
+                    user = u;
+                }
+                else
+                {
+                    break;
+                }
+            }
+            hasRegister = user != null;
+            waiting = false;
+
+            if (callback != null)
+            {
+                callback(hasRegister);
+            }
+        });
+    }
+
+
+    /// <summary>
+    /// ランキング周辺の人数は
+    /// </summary>
+    private int myranking = -1;
+    private int totalCount = -1;
+    public void GetAroundMyRanking(string rankTag)
+    {
+        myranking = -1;
+        totalCount = -1;
+        waiting = true;
+        int sum = 0;
+        //一番はやく解決できる私の順位
+        var q = ParseObject.GetQuery(rankTag).WhereEqualTo("user", user);
+        q.CountAsync().ContinueWith((t) =>
+        {
+            sum++;
+            if (sum == 2)
+            {
+                waiting = false;
+            }
+            myranking = t.Result;
+        });
+
+        //時間があるか、つまりオブジェクト数
+        q = ParseObject.GetQuery(rankTag).WhereExists("time");
+        q.CountAsync().ContinueWith((t) =>
+        {
+            sum++;
+            if (sum == 2)
+            {
+                waiting = false;
+            }
+            totalCount = t.Result;
+        });
+    }
+
+    /// <summary>
+    /// 上下で選ばれたプレイヤー
+    /// </summary>
+    private ParseObject po1;
+    private ParseObject po2;
+
+    public bool CaclTwoOtherPlayer(string rankTag, int range)
+    {
+        if (totalCount < 3)
+        {
+            return false;
+        }
+
+        if (myranking == 0)
+        {
+            myranking = 100;
+        }
+
+        var pos1 = myranking - range;//ひとつまえの奴
+        //0番目はあたし
+        if (pos1 <= 0)
+        {
+            pos1 = 1;
+        }
+        var pos2 = myranking + range;//ひとつあとの奴
+        if (pos2 >= totalCount)
+        {
+            pos2 = totalCount - 1;
+        }
+        //Skip方法でPOの数を判断します
+        waiting = true;
+        int sum = 0;
+        po1 = po2 = null;
+        var q = ParseObject.GetQuery(rankTag).WhereExists("time").Skip(pos1).Limit(1);
+        q.FirstAsync().ContinueWith((t) =>
+        {
+            if (t.IsFaulted || t.IsCanceled)
+            {
+                //発生してるなら普通のプレイヤーをとる
+            }
+            else
+            {
+                if (po1 == null)
+                {
+                    po1 = t.Result;
+                }
+            }
+            if (++sum == 2)
+            {
+                waiting = false;
+            }
+        });
+        q = ParseObject.GetQuery(rankTag).WhereExists("time").Skip(pos2).Limit(1);
+        q.FirstAsync().ContinueWith((t) =>
+        {
+            if (t.IsFaulted || t.IsCanceled)
+            {
+                //発生してるなら普通のプレイヤーをとる
+            }
+            else
+            {
+                if (po2 == null)
+                {
+                    po2 = t.Result;
+                }
+            }
+            if (++sum == 2)
+            {
+                waiting = false;
+            }
+        });
+
+        return true;
+    }
+
+    /// <summary>
+    /// ポプトサーバからポプトサーバからcountryってかきかえすたいみんぐ
+    /// </summary>
+    /// <param name="country"></param>
+    private void OnCountryChange(string country)
+    {
+        if (ParseUser.CurrentUser != null)
+        {
+            //今にいる所には上書き
+            ParseUser.CurrentUser["Country"] = country;
+            ParseUser.CurrentUser.SaveAsync();
+        }
+    }
+    /// <summary>
+    /// Turn an integer number into a char array
+    /// In this function, the result array maybe bigger, you need to cut it
+    /// </summary>
+    /// <param name="number"></param>
+    /// <returns></returns>
+    public List<char> _10ChangeTo95(long number)
+    {
+        List<char> temp = new List<char>();
+        //convert from takes 0 - 94 range
+        do
+        {
+            char c = (char)(number % 95 + 32);
+            temp.Add(c);
+            number /= 95;
+        } while (number > 0);
+
+        return temp;
+    }
+
+    public string GetLast4(List<char> num)
+    {
+        while (num.Count < 4)
+        {
+            num.Add('!');
+        }
+        List<char> temp = num.GetRange(0, 4);
+        return new string(temp.ToArray());
+    }
+
+    /// <summary>
+    /// 上下を選びながら、ランキングボードできる
+    /// </summary>
+    public ParseObject PO1
+    {
+        get
+        {
+            return po1;
+        }
+    }
+
+
+    /// <summary>
+    /// 上下を選びながら、ランキングボードできる
+    /// </summary>
+    public ParseObject PO2
+    {
+        get
+        {
+            return po2;
+        }
+    }
+
+
+
+    public ParseUser User
+    {
+        get
+        {
+            return user;
+        }
+    }
+
+    public IEnumerator SignOrLoggin()
+    {
+        if (!hasInited)
+        {
+            Init();
+            while (IsInWaiting())
+                yield return null;
+        }
+
+        //まだ登録されてない
+        if (!hasRegister)
+        {
+            RegisterUser().ContinueWith(RegisterContinueWith);
+        }
+        else//登録された場合
+        {
+            LoggingIn(user.Username, "666");
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class RankCell : MonoBehaviour 
+{
+	public virtual void SetData(PlayerInfo run){
+		
+	}
+	public virtual void UpdateUI(){
+
+	}
+}
