@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
-using UnityEngine.UI;
-using RiseSdk;
+using static RiseSdk;
 
 public class CopperChestHelp : MonoBehaviour {
 	[SerializeField]

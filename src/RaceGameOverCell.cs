@@ -1,5 +1,5 @@
 using UnityEngine;
-using Characters;
+using static Characters;
 
 public class RaceGameOverCell : MonoBehaviour
 {

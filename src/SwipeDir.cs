@@ -1,0 +1,8 @@
+public enum SwipeDir
+{
+	None,
+	Up,
+	Down,
+	Left,
+	Right,
+}

@@ -1,0 +1,67 @@
+// Stand-in for the Parse client SDK (the game's race-record backend): ParseUser, accounts kept in
+// the in-memory store. Only the calls the game makes.
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Parse
+{
+	public class ParseUser : ParseObject
+	{
+		internal const string UserClassName = "_User";
+
+		public ParseUser() : base(UserClassName)
+		{
+		}
+
+		/// <summary>The user signed up or logged in last in this process.</summary>
+		public static ParseUser CurrentUser { get; internal set; }
+
+		public static ParseQuery<ParseUser> Query
+		{
+			get { return new ParseQuery<ParseUser>(UserClassName); }
+		}
+
+		public string Username
+		{
+			get { return data.ContainsKey("username") ? (string)data["username"] : null; }
+			set { data["username"] = value; }
+		}
+
+		/// <summary>Kept by the store only; never read back.</summary>
+		public string Password
+		{
+			set { data["password"] = value; }
+		}
+
+		/// <summary>Fails when the name is taken; otherwise saves the user and makes it the current user.</summary>
+		public Task SignUpAsync(CancellationToken cancellationToken = default(CancellationToken))
+		{
+			if (cancellationToken.IsCancellationRequested)
+			{
+				return Task.FromCanceled(cancellationToken);
+			}
+			if (Query.WhereEqualTo("username", Username).CountAsync().Result > 0)
+			{
+				return Task.FromException(new ParseException("Account already exists for this username."));
+			}
+			SaveAsync();
+			data.Remove("password");
+			CurrentUser = this;
+			return Task.CompletedTask;
+		}
+
+		/// <summary>The stored user with that name and password becomes the current user; fails otherwise.</summary>
+		public static Task<ParseUser> LogInAsync(string username, string password)
+		{
+			ParseUser user = ParseStore.FindUser(username, password);
+			if (user == null)
+			{
+				return Task.FromException<ParseUser>(new ParseException("Invalid username/password."));
+			}
+			CurrentUser = user;
+			return Task.FromResult(user);
+		}
+	}
+}

@@ -1,0 +1,104 @@
+// Stand-in for the Unity engine's WWW and WWWForm: real HTTP through HttpClient; file: and
+// jar:file:///<dataPath>!/assets/X (as an Android build packs src/StreamingAssets/X) read local files.
+// AndroidJavaClass: there is no Java VM here, so its calls do nothing.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public class WWWForm
+	{
+		readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
+		public void AddField(string fieldName, int value) { AddField(fieldName, value.ToString()); }
+		public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; } }
+		public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value ?? "")))); } }
+	}
+
+	public class WWW : IDisposable
+	{
+		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+		readonly Task task;
+		byte[] result;
+		string failure;
+		public readonly string url;
+
+		public WWW(string url) : this(url, (byte[])null) { }
+		public WWW(string url, WWWForm form) : this(url, form.data) { }
+		public WWW(string url, byte[] postData)
+		{
+			this.url = url;
+			// A local file is read at once; a request runs in the background until isDone.
+			task = LocalPath(url) != null ? Fetch(url, postData) : Task.Run(() => Fetch(url, postData));
+		}
+
+		async Task Fetch(string url, byte[] postData)
+		{
+			try
+			{
+				string file = LocalPath(url);
+				if (file != null)
+				{
+					result = File.ReadAllBytes(file);
+					return;
+				}
+				HttpResponseMessage res;
+				if (postData == null) res = await client.GetAsync(url);
+				else
+				{
+					ByteArrayContent body = new ByteArrayContent(postData);
+					body.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+					res = await client.PostAsync(url, body);
+				}
+				result = await res.Content.ReadAsByteArrayAsync();
+				if (!res.IsSuccessStatusCode) failure = (int)res.StatusCode + " " + res.ReasonPhrase;
+			}
+			catch (Exception e)
+			{
+				failure = e is FileNotFoundException || e is DirectoryNotFoundException ? "404 Not Found" : e.GetBaseException().Message;
+				result = new byte[0];
+			}
+		}
+
+		static string LocalPath(string url)
+		{
+			if (url.StartsWith("jar:file://"))
+			{
+				int bang = url.IndexOf("!/assets/", StringComparison.Ordinal);
+				string root = url.Substring("jar:file://".Length, bang - "jar:file://".Length).TrimStart('/');
+				return Path.Combine("/" + root, "StreamingAssets", url.Substring(bang + "!/assets/".Length));
+			}
+			if (url.StartsWith("file://")) return new Uri(url).LocalPath;
+			return null;
+		}
+
+		public bool isDone { get { return task.IsCompleted; } }
+		public float progress { get { return isDone ? 1f : 0.5f; } }
+		public string error { get { task.Wait(); return failure; } }
+		public byte[] bytes { get { task.Wait(); return result; } }
+		public string text { get { return Encoding.UTF8.GetString(bytes); } }
+		public void Dispose() { }
+		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
+	}
+
+	public class AndroidJavaObject : IDisposable
+	{
+		public readonly string className;
+		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+		public void Call(string method, params object[] args) { Debug.Log("No Java VM: " + className + "." + method + " not called"); }
+		public void CallStatic(string method, params object[] args) { Debug.Log("No Java VM: " + className + "." + method + " not called"); }
+		public T CallStatic<T>(string method, params object[] args) { CallStatic(method, args); return default(T); }
+		public T GetStatic<T>(string field) { return default(T); }
+		public void Dispose() { }
+	}
+
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) : base(className) { }
+	}
+}

@@ -1,0 +1,274 @@
+// Stand-in for the Unity engine's scene components: Camera (perspective projection), Renderer, MeshFilter,
+// Mesh, colliders, CharacterController (a ground plane at y = 0), Animation with its clips and states,
+// AnimationCurve, AudioClip and AudioSource. Nothing is drawn or heard.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public class Camera : Behaviour
+	{
+		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f, depth;
+		public bool orthographic;
+		public int cullingMask = -1;
+		public Color backgroundColor;
+		public float aspect { get { return (float)Screen.width / Screen.height; } }
+		public int pixelWidth { get { return Screen.width; } }
+		public int pixelHeight { get { return Screen.height; } }
+		/// <summary>The first enabled camera tagged MainCamera.</summary>
+		public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera"); } }
+
+		Vector2 HalfSize(float depth)
+		{
+			float h = orthographic ? orthographicSize : depth * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			return new Vector2(h * aspect, h);
+		}
+		public Vector3 WorldToScreenPoint(Vector3 p)
+		{
+			Vector3 v = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+			Vector2 half = HalfSize(v.z);
+			return new Vector3((v.x / half.x + 1f) * 0.5f * Screen.width, (v.y / half.y + 1f) * 0.5f * Screen.height, v.z);
+		}
+		public Vector3 ScreenToWorldPoint(Vector3 s)
+		{
+			Vector2 half = HalfSize(s.z);
+			Vector3 v = new Vector3((s.x / Screen.width * 2f - 1f) * half.x, (s.y / Screen.height * 2f - 1f) * half.y, s.z);
+			return transform.position + transform.rotation * v;
+		}
+		public Vector3 WorldToViewportPoint(Vector3 p)
+		{
+			Vector3 s = WorldToScreenPoint(p);
+			return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
+		}
+		public Vector3 ViewportToWorldPoint(Vector3 v) { return ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z)); }
+	}
+
+	public class Material : Object
+	{
+		public Color color = Color.white;
+		public Material() { }
+		public Material(Material source) { color = source.color; name = source.name; }
+	}
+
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+		public Material material = new Material(), sharedMaterial;
+		public Material[] materials = new Material[0];
+		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+		public Bounds bounds { get { MeshFilter f = GetComponent<MeshFilter>(); return new Bounds(transform.position + (f != null && f.sharedMesh != null ? f.sharedMesh.bounds.center : Vector3.zero), f != null && f.sharedMesh != null ? f.sharedMesh.bounds.size : Vector3.zero); } }
+	}
+	public class MeshRenderer : Renderer { }
+	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
+
+	public class Mesh : Object
+	{
+		public Vector3[] vertices = new Vector3[0];
+		public Bounds bounds;
+		public void RecalculateBounds()
+		{
+			if (vertices.Length == 0) return;
+			Bounds b = new Bounds(vertices[0], Vector3.zero);
+			foreach (Vector3 v in vertices) b.Encapsulate(v);
+			bounds = b;
+		}
+	}
+
+	public class MeshFilter : Component
+	{
+		public Mesh sharedMesh;
+		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled = true, isTrigger;
+		public Bounds bounds { get { return new Bounds(transform.position, Vector3.one); } }
+	}
+	public class BoxCollider : Collider
+	{
+		public Vector3 center, size = Vector3.one;
+	}
+	public class SphereCollider : Collider { public Vector3 center; public float radius = 0.5f; }
+	public class CapsuleCollider : Collider { public Vector3 center; public float radius = 0.5f, height = 2f; }
+
+	[Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+
+	/// <summary>Moves its transform; the ground is the plane y = 0.</summary>
+	public class CharacterController : Collider
+	{
+		public float height = 2f, radius = 0.5f, stepOffset = 0.3f, slopeLimit = 45f;
+		public Vector3 center, velocity;
+		public bool isGrounded;
+		public CollisionFlags Move(Vector3 motion)
+		{
+			Vector3 p = transform.position + motion;
+			isGrounded = p.y <= 0f;
+			if (isGrounded) p.y = 0f;
+			velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
+			transform.position = p;
+			return isGrounded ? CollisionFlags.Below : CollisionFlags.None;
+		}
+	}
+
+	public class Rigidbody : Component
+	{
+		public bool isKinematic, useGravity = true;
+		public Vector3 velocity;
+	}
+
+	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
+	public enum AnimationBlendMode { Blend, Additive }
+
+	public class AnimationClip : Object
+	{
+		public float length = 1f, frameRate = 30f;
+		public WrapMode wrapMode;
+		public AnimationClip() { }
+		public AnimationClip(string name, float length) { this.name = name; this.length = length; }
+	}
+
+	public class AnimationState
+	{
+		public AnimationClip clip;
+		public string name;
+		public bool enabled;
+		public float time, speed = 1f, weight;
+		public int layer;
+		public WrapMode wrapMode;
+		public AnimationBlendMode blendMode;
+		public float length { get { return clip.length; } }
+		public float normalizedTime { get { return clip.length > 0f ? time / clip.length : 0f; } set { time = value * clip.length; } }
+	}
+
+	/// <summary>Plays clips over time: a state's time advances with its speed, a non-looping one stops at its end.</summary>
+	public class Animation : Behaviour, IEnumerable<AnimationState>
+	{
+		public AnimationClip clip;
+		public bool playAutomatically = true;
+		public WrapMode wrapMode;
+		public List<AnimationState> states = new List<AnimationState>();
+
+		public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
+		public IEnumerator<AnimationState> GetEnumerator() { return states.ToList().GetEnumerator(); }
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
+		public int GetClipCount() { return states.Count; }
+		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s == null ? null : s.clip; }
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			RemoveClip(newName);
+			states.Add(new AnimationState { clip = clip, name = newName, wrapMode = clip.wrapMode == WrapMode.Default ? wrapMode : clip.wrapMode });
+			if (this.clip == null) this.clip = clip;
+		}
+		public void RemoveClip(string name) { states.RemoveAll(s => s.name == name); }
+		public void RemoveClip(AnimationClip clip) { states.RemoveAll(s => s.clip == clip); }
+
+		public bool isPlaying { get { return states.Any(s => s.enabled); } }
+		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
+		public bool Play() { return clip != null && Play(clip.name); }
+		public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
+		public bool Play(string name, PlayMode mode)
+		{
+			AnimationState s = this[name];
+			if (s == null) return false;
+			foreach (AnimationState o in states) if (o != s && (mode == PlayMode.StopAll || o.layer == s.layer)) { o.enabled = false; o.weight = 0f; }
+			if (!s.enabled) s.time = 0f;
+			s.enabled = true;
+			s.weight = 1f;
+			return true;
+		}
+		public void CrossFade(string name) { Play(name); }
+		public void CrossFade(string name, float fadeLength) { Play(name); }
+		public void CrossFade(string name, float fadeLength, PlayMode mode) { Play(name, mode); }
+		public void Blend(string name, float targetWeight = 1f, float fadeLength = 0.3f)
+		{
+			AnimationState s = this[name];
+			if (s == null) return;
+			s.enabled = true;
+			s.weight = targetWeight;
+		}
+		public AnimationState PlayQueued(string name) { Play(name); return this[name]; }
+		public AnimationState CrossFadeQueued(string name, float fadeLength = 0.3f) { return PlayQueued(name); }
+		public void Stop() { foreach (AnimationState s in states) { s.enabled = false; s.time = 0f; } }
+		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } }
+		public void Sample() { }
+
+		void Update()
+		{
+			foreach (AnimationState s in states.Where(s => s.enabled))
+			{
+				s.time += Time.deltaTime * s.speed;
+				WrapMode mode = s.wrapMode;
+				if (mode == WrapMode.Loop || mode == WrapMode.PingPong) continue;
+				if (s.time >= s.length && mode != WrapMode.ClampForever) { s.enabled = false; s.time = 0f; }
+			}
+		}
+	}
+
+	public struct Keyframe
+	{
+		public float time, value, inTangent, outTangent;
+		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0f; }
+		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+	}
+
+	[Serializable]
+	public class AnimationCurve
+	{
+		public Keyframe[] keys = new Keyframe[0];
+		public WrapMode preWrapMode, postWrapMode;
+		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+		public int length { get { return keys.Length; } }
+		public int AddKey(float time, float value)
+		{
+			List<Keyframe> list = keys.ToList();
+			list.Add(new Keyframe(time, value));
+			keys = list.OrderBy(k => k.time).ToArray();
+			return Array.FindIndex(keys, k => k.time == time);
+		}
+		/// <summary>Hermite interpolation between the keys around the time, clamped at the ends.</summary>
+		public float Evaluate(float time)
+		{
+			if (keys.Length == 0) return 0f;
+			if (time <= keys[0].time) return keys[0].value;
+			if (time >= keys[keys.Length - 1].time) return keys[keys.Length - 1].value;
+			int i = 1;
+			while (keys[i].time < time) i++;
+			Keyframe a = keys[i - 1], b = keys[i];
+			float dt = b.time - a.time, t = (time - a.time) / dt, t2 = t * t, t3 = t2 * t;
+			return (2 * t3 - 3 * t2 + 1) * a.value + (t3 - 2 * t2 + t) * a.outTangent * dt + (-2 * t3 + 3 * t2) * b.value + (t3 - t2) * b.inTangent * dt;
+		}
+		public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
+		{
+			float s = (v1 - v0) / (t1 - t0);
+			return new AnimationCurve(new Keyframe(t0, v0, 0f, s), new Keyframe(t1, v1, s, 0f));
+		}
+	}
+
+	public class AudioClip : Object { public float length; }
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1f, pitch = 1f, time;
+		public bool loop, mute, playOnAwake;
+		public bool isPlaying { get; private set; }
+		public void Play() { isPlaying = clip != null; }
+		public void Stop() { isPlaying = false; }
+		public void Pause() { isPlaying = false; }
+		public void PlayOneShot(AudioClip c, float volumeScale = 1f) { }
+	}
+
+	public struct LayerMask
+	{
+		public int value;
+		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+		public static int NameToLayer(string name) { return Array.IndexOf(names, name); }
+		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
+		public static implicit operator int(LayerMask m) { return m.value; }
+	}
+}

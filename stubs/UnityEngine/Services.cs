@@ -1,0 +1,249 @@
+// Stand-in for the Unity engine's services: Time, Input, Debug, Application, Screen, SystemInfo,
+// PlayerPrefs (a JSON file in persistentDataPath), Resources (files under src/Resources) and JsonUtility
+// (handed on to Newtonsoft.Json). Settings come from environment variables (see README).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+	public static class Time
+	{
+		public static float time, deltaTime, unscaledDeltaTime, realtimeSinceStartup, unscaledTime;
+		public static float timeScale = 1f;
+		public static int frameCount;
+		public static float fixedDeltaTime = 0.02f;
+		public static float timeSinceLevelLoad { get { return time; } }
+		internal static void Advance(float dt)
+		{
+			frameCount++;
+			unscaledDeltaTime = dt;
+			unscaledTime += dt;
+			realtimeSinceStartup += dt;
+			deltaTime = dt * timeScale;
+			time += deltaTime;
+		}
+	}
+
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+	public struct Touch
+	{
+		public int fingerId;
+		public Vector2 position, deltaPosition;
+		public TouchPhase phase;
+		public int tapCount;
+	}
+
+	public enum KeyCode
+	{
+		None, Backspace, Tab, Return, Escape, Space, Home, End,
+		UpArrow, DownArrow, LeftArrow, RightArrow,
+		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9
+	}
+
+	/// <summary>Input state that the host sets before a frame; one-frame states clear after it.</summary>
+	public static class Input
+	{
+		public static readonly List<Touch> touchList = new List<Touch>();
+		public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>();
+		public static readonly HashSet<int> mouseDown = new HashSet<int>(), mouseUp = new HashSet<int>(), mouseHeld = new HashSet<int>();
+		public static Vector3 mousePosition;
+		public static bool multiTouchEnabled = true;
+		public static int touchCount { get { return touchList.Count; } }
+		public static Touch[] touches { get { return touchList.ToArray(); } }
+		public static Touch GetTouch(int i) { return touchList[i]; }
+		public static bool GetKeyDown(KeyCode k) { return keysDown.Contains(k); }
+		public static bool GetKeyUp(KeyCode k) { return keysUp.Contains(k); }
+		public static bool GetKey(KeyCode k) { return keysHeld.Contains(k); }
+		public static bool GetMouseButtonDown(int b) { return mouseDown.Contains(b); }
+		public static bool GetMouseButtonUp(int b) { return mouseUp.Contains(b); }
+		public static bool GetMouseButton(int b) { return mouseHeld.Contains(b); }
+		public static bool anyKeyDown { get { return keysDown.Count > 0 || mouseDown.Count > 0; } }
+		internal static void EndFrame()
+		{
+			touchList.Clear();
+			keysDown.Clear();
+			keysUp.Clear();
+			mouseDown.Clear();
+			mouseUp.Clear();
+		}
+	}
+
+	public static class Debug
+	{
+		public static bool quiet = Environment.GetEnvironmentVariable("GAME_LOG") == "off";
+		static void Write(string kind, object message) { if (!quiet) Console.Error.WriteLine(kind + message); }
+		public static void Log(object message) { Write("", message); }
+		public static void Log(object message, Object context) { Write("", message); }
+		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
+		public static void LogError(object message, Object context) { Write("Error: ", message); }
+		public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
+		public static void LogWarning(object message) { Write("Warning: ", message); }
+		public static void LogError(object message) { Write("Error: ", message); }
+		public static void LogErrorFormat(string format, params object[] args) { Write("Error: ", string.Format(format, args)); }
+		public static void LogException(Exception e) { Write("Exception: ", e); }
+		public static void Break() { }
+		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
+	}
+
+	public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer, WindowsEditor }
+	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+	public static class Application
+	{
+		/// <summary>The game's src/ folder (GAME_DATA_PATH, or found above the running program).</summary>
+		public static string dataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH") ?? FindSrc();
+		/// <summary>The save folder (GAME_SAVE_DIR, default ./save).</summary>
+		public static string persistentDataPath = Path.GetFullPath(Environment.GetEnvironmentVariable("GAME_SAVE_DIR") ?? "save");
+		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
+		/// <summary>GAME_NETWORK=off makes the network unreachable.</summary>
+		public static NetworkReachability internetReachability = Environment.GetEnvironmentVariable("GAME_NETWORK") == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
+		public static int targetFrameRate = -1;
+		public static bool isPlaying = true, isEditor = false;
+		public static string version = "1.0";
+		public static bool quitRequested;
+		public static void Quit() { quitRequested = true; }
+		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
+
+		static string FindSrc()
+		{
+			for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+			{
+				string src = Path.Combine(d.FullName, "src");
+				if (File.Exists(Path.Combine(src, "Assembly-CSharp.csproj"))) return src;
+			}
+			return Path.GetFullPath("src");
+		}
+	}
+
+	public static class Screen
+	{
+		public static int width = 640, height = 1136;
+		public static float dpi = 326f;
+		public static bool fullScreen = true;
+	}
+
+	public static class SystemInfo
+	{
+		/// <summary>One id per save folder, so two save folders are two devices.</summary>
+		public static string deviceUniqueIdentifier
+		{
+			get
+			{
+				byte[] h = MD5.HashData(Encoding.UTF8.GetBytes(Application.persistentDataPath));
+				return BitConverter.ToString(h).Replace("-", "").ToLowerInvariant();
+			}
+		}
+		public static string deviceModel = "Host";
+		public static string operatingSystem = Environment.OSVersion.ToString();
+	}
+
+	public static class AudioListener
+	{
+		public static float volume = 1f;
+		public static bool pause;
+	}
+
+	public static class PlayerPrefs
+	{
+		static Dictionary<string, object> values;
+		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
+		static Dictionary<string, object> Values
+		{
+			get
+			{
+				if (values == null) Reload();
+				return values;
+			}
+		}
+		internal static void Reload()
+		{
+			values = File.Exists(FilePath) ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FilePath)) : new Dictionary<string, object>();
+		}
+		static void Set(string key, object v) { Values[key] = v; Save(); }
+		public static void Save()
+		{
+			if (values == null) return;
+			Directory.CreateDirectory(Application.persistentDataPath);
+			File.WriteAllText(FilePath, JsonConvert.SerializeObject(values, Formatting.Indented));
+		}
+		public static bool HasKey(string key) { return Values.ContainsKey(key); }
+		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
+		public static void DeleteAll() { Values.Clear(); Save(); }
+		public static void SetInt(string key, int v) { Set(key, (long)v); }
+		public static void SetFloat(string key, float v) { Set(key, (double)v); }
+		public static void SetString(string key, string v) { Set(key, v); }
+		public static int GetInt(string key, int def = 0) { object v; return Values.TryGetValue(key, out v) && (v is long || v is double) ? Convert.ToInt32(v) : def; }
+		public static float GetFloat(string key, float def = 0f) { object v; return Values.TryGetValue(key, out v) && (v is long || v is double) ? Convert.ToSingle(v) : def; }
+		public static string GetString(string key, string def = "") { object v; return Values.TryGetValue(key, out v) && v is string ? (string)v : def; }
+	}
+
+	public class TextAsset : Object
+	{
+		readonly byte[] data;
+		public TextAsset(string name, byte[] data) { this.name = name; this.data = data; }
+		public string text { get { return Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
+		public byte[] bytes { get { return data; } }
+	}
+
+	public static class Resources
+	{
+		/// <summary>Loads a file under src/Resources by its path without extension.</summary>
+		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+		public static Object Load(string path) { return Load(path, typeof(TextAsset)); }
+		public static Object Load(string path, Type type)
+		{
+			if (type != typeof(TextAsset) && type != typeof(Object)) return null;
+			string dir = Path.GetDirectoryName(Path.Combine(Application.dataPath, "Resources", path));
+			if (!Directory.Exists(dir)) return null;
+			string file = Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault();
+			return file == null ? null : new TextAsset(Path.GetFileName(path), File.ReadAllBytes(file));
+		}
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+	}
+
+	/// <summary>Unity's JsonUtility rules: public and [SerializeField] fields, no properties, enums as numbers.</summary>
+	public static class JsonUtility
+	{
+		class FieldsOnly : DefaultContractResolver
+		{
+			protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+			{
+				List<MemberInfo> list = new List<MemberInfo>();
+				for (Type t = objectType; t != null && t != typeof(object); t = t.BaseType)
+				{
+					list.InsertRange(0, t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+						.Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType)));
+				}
+				return list;
+			}
+			protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization ms)
+			{
+				JsonProperty p = base.CreateProperty(member, ms);
+				p.Readable = p.Writable = true;
+				return p;
+			}
+		}
+		static readonly JsonSerializerSettings settings = new JsonSerializerSettings
+		{
+			ContractResolver = new FieldsOnly(),
+			ObjectCreationHandling = ObjectCreationHandling.Replace,
+			NullValueHandling = NullValueHandling.Include
+		};
+		public static string ToJson(object obj) { return ToJson(obj, false); }
+		public static string ToJson(object obj, bool prettyPrint) { return obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings); }
+		public static T FromJson<T>(string json) { return JsonConvert.DeserializeObject<T>(json, settings); }
+		public static object FromJson(string json, Type type) { return JsonConvert.DeserializeObject(json, type, settings); }
+		public static void FromJsonOverwrite(string json, object obj) { JsonConvert.PopulateObject(json, obj, settings); }
+	}
+}

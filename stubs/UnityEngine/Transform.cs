@@ -1,0 +1,106 @@
+// Stand-in for the Unity engine's Transform: a parent/child hierarchy with local position, rotation and scale.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Transform : Component, IEnumerable
+	{
+		internal Transform parentField;
+		internal readonly List<Transform> children = new List<Transform>();
+		public Vector3 localPosition = Vector3.zero;
+		public Quaternion localRotation = Quaternion.identity;
+		public Vector3 localScale = Vector3.one;
+
+		public Transform parent { get { return parentField; } set { SetParent(value, true); } }
+		public Transform root { get { return parentField == null ? this : parentField.root; } }
+		public int childCount { get { return children.Count; } }
+		public Transform GetChild(int index) { return children[index]; }
+		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
+		public int GetSiblingIndex() { return parentField == null ? 0 : parentField.children.IndexOf(this); }
+		public void SetSiblingIndex(int index)
+		{
+			if (parentField == null) return;
+			parentField.children.Remove(this);
+			parentField.children.Insert(Mathf.Clamp(index, 0, parentField.children.Count), this);
+		}
+		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+
+		public void SetParent(Transform p) { SetParent(p, true); }
+		public void SetParent(Transform p, bool worldPositionStays)
+		{
+			Vector3 pos = position;
+			Quaternion rot = rotation;
+			bool was = gameObject.activeInHierarchy;
+			if (parentField != null) parentField.children.Remove(this);
+			parentField = p;
+			if (p != null) p.children.Add(this);
+			if (worldPositionStays)
+			{
+				position = pos;
+				rotation = rot;
+			}
+			bool now = gameObject.activeInHierarchy;
+			if (was != now) Engine.HierarchyActiveChanged(this, now);
+		}
+
+		public Transform Find(string path)
+		{
+			Transform t = this;
+			foreach (string part in path.Split('/'))
+			{
+				Transform next = null;
+				foreach (Transform c in t.children)
+				{
+					if (c.name == part) { next = c; break; }
+				}
+				if (next == null) return null;
+				t = next;
+			}
+			return t;
+		}
+		public Transform FindChild(string path) { return Find(path); }
+
+		public Vector3 position
+		{
+			get { return parentField == null ? localPosition : parentField.TransformPoint(localPosition); }
+			set { localPosition = parentField == null ? value : parentField.InverseTransformPoint(value); }
+		}
+		public Quaternion rotation
+		{
+			get { return parentField == null ? localRotation : parentField.rotation * localRotation; }
+			set { localRotation = parentField == null ? value : Quaternion.Inverse(parentField.rotation) * value; }
+		}
+		public Vector3 lossyScale { get { return parentField == null ? localScale : Vector3.Scale(parentField.lossyScale, localScale); } }
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
+		public Vector3 right { get { return rotation * Vector3.right; } }
+		public Vector3 up { get { return rotation * Vector3.up; } }
+
+		public Vector3 TransformPoint(Vector3 p)
+		{
+			Vector3 local = localRotation * Vector3.Scale(localScale, p) + localPosition;
+			return parentField == null ? local : parentField.TransformPoint(local);
+		}
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			Vector3 inParent = parentField == null ? p : parentField.InverseTransformPoint(p);
+			Vector3 v = Quaternion.Inverse(localRotation) * (inParent - localPosition);
+			return new Vector3(v.x / localScale.x, v.y / localScale.y, v.z / localScale.z);
+		}
+		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+		public void Translate(Vector3 d) { localPosition += localRotation * d; }
+		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
+		public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
+		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+		public void LookAt(Vector3 target)
+		{
+			Vector3 d = (target - position).normalized;
+			float yaw = Mathf.Rad2Deg * (float)System.Math.Atan2(d.x, d.z);
+			float pitch = -Mathf.Rad2Deg * (float)System.Math.Asin(Mathf.Clamp(d.y, -1f, 1f));
+			rotation = Quaternion.Euler(pitch, yaw, 0f);
+		}
+		public void LookAt(Transform target) { LookAt(target.position); }
+	}
+}

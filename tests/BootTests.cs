@@ -1,0 +1,67 @@
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[CollectionDefinition("engine")]
+public class EngineCollection { }
+
+/// <summary>Starts the scene as the start does, on a fresh save folder.</summary>
+public static class Play
+{
+	public static string Start(bool freshSave = true)
+	{
+		Engine.Reset();
+		if (freshSave)
+		{
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "runner-test-" + Path.GetRandomFileName());
+		}
+		// A second scene in one process is a new start of the game: the boot's run-once flag is reset.
+		typeof(GlobalInit).GetField("hasExcuted", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+		PlayerPrefsReload();
+		Scene.Build();
+		Host.Frames(1);
+		return Application.persistentDataPath;
+	}
+
+	static void PlayerPrefsReload()
+	{
+		typeof(PlayerPrefs).GetMethod("Reload", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+	}
+}
+
+// Jobs 1 and 2: boot and the main menu.
+[Collection("engine")]
+public class BootTests
+{
+	[Fact]
+	public void BootCopiesGhostFilesOnceAndKeepsFirstInstallDate()
+	{
+		string save = Play.Start();
+		Host.Frames(30);
+		Assert.Equal(20, Directory.GetFiles(Path.Combine(save, "Races")).Length);
+		Assert.Equal(1, PlayerPrefs.GetInt("CopyStreamingToPersistent"));
+		Assert.True(Characters.characterOrder.Count > 0);
+		System.DateTime first = GameDataInfo.Instance.firstInstallDate;
+
+		Engine.Quit();
+		Directory.Delete(Path.Combine(save, "Races"), true);
+		Play.Start(false);
+		Host.Frames(30);
+		Assert.False(Directory.Exists(Path.Combine(save, "Races")));
+		Assert.Equal(first, GameDataInfo.Instance.firstInstallDate);
+	}
+
+	[Fact]
+	public void MenuShowsWithStagedCameraAndIdleClips()
+	{
+		Play.Start();
+		Host.Frames(60);
+		Assert.Equal("MainMenuUI", UIScreenController.Instance.GetTopScreenName());
+		Assert.True(Game.Instance.IsInTopMenu.Value);
+		Assert.True(CharacterCamera.Instance.transform.parent.GetComponent<Animation>()["menuIdle"].enabled);
+		Assert.Contains("UI Root/MainMenuUI/TopRight/HelmetCount: \"", Host.Show());
+		Animation character = Character.Instance.characterModel.characterAnimation;
+		Assert.True(character["idle_rummage"].enabled || character["idle_look"].enabled);
+	}
+}
