@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 public static class Host
@@ -31,7 +32,10 @@ public static class Host
 	/// <summary>Runs one host command and returns what it prints.</summary>
 	public static string Run(string line)
 	{
-		string[] w = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+		// A PATH with spaces is written in quotes: send "UI Root" ClosePopup NoNetworkPopup
+		Match m = Regex.Match(line.Trim(), "^(\\S+) \"([^\"]*)\"\\s*(.*)$");
+		string[] w = !m.Success ? line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries)
+			: m.Groups[3].Value == "" ? new[] { m.Groups[1].Value, m.Groups[2].Value } : new[] { m.Groups[1].Value, m.Groups[2].Value, m.Groups[3].Value };
 		if (w.Length == 0 || w[0].StartsWith("#")) return "";
 		switch (w[0])
 		{
@@ -82,6 +86,17 @@ public static class Host
 			int ahead = (int)((i + 1) * Frame * 1000 - clock.ElapsedMilliseconds);
 			if (realTime && ahead > 0) System.Threading.Thread.Sleep(ahead);
 		}
+	}
+
+	/// <summary>Frames until the condition holds (waiting for real replies from the network), at most max.</summary>
+	public static bool FramesUntil(Func<bool> condition, int max = 600)
+	{
+		for (int i = 0; i < max && !condition(); i++)
+		{
+			Engine.Step(Frame);
+			System.Threading.Thread.Sleep(2);
+		}
+		return condition();
 	}
 
 	/// <summary>A touch that begins at the screen's centre and moves 200 pixels the given way, or a tap.</summary>

@@ -124,6 +124,9 @@ public class Game : MonoBehaviour
 		this.stats = GameStats.Instance;
 
 		DateManager.SetRankWeekString(0, false);
+		UpdateMedals.UpdateUserInfo();
+		TopRunManager topRun = TopRunManager.Instance;
+		this.endlessManager.OnGameOver += s => { if (s.meters > GameDataInfo.Instance.weeklyHighestScore) topRun.PushScore("Highscore", s.meters, string.Empty, string.Empty, DateManager.RankWeekString); };
 		
 		this.awakeDone = true;
 

@@ -3,35 +3,25 @@ using System.Collections.Generic;
 using MiniJSONs;
 using UnityEngine;
 
-/// <summary>
-/// The player's data: currencies, upgrades, characters, chests, daily landing, tasks and the
-/// leaderboard profile. Loaded from PlayerPrefs on first use; changes are written back by
-/// SaveIfDirty.
-/// </summary>
+// The player's data, loaded from PlayerPrefs on first use and written back by SaveIfDirty.
 public class GameDataInfo
 {
 	private const string SaveKey = "GameDataInfo";
 	private const string TopRunKey = "TopRunData";
 	private const int AttributeCount = 4;
 
-	/// <summary>
-	/// A copper chest waiting for its timer may be opened by a video this many minutes after the
-	/// last opening, a few times a day.
-	/// </summary>
+	// While the copper timer runs, a video may open the chest this long after the last opening, a few times a day.
 	private const int CopperFreeViewMinutes = 30;
 	private const int CopperFreeViewsPerDay = 3;
 
 	private static readonly int CharacterTypeCount = Enum.GetValues(typeof(Characters.CharacterType)).Length;
 
-	/// <summary>
-	/// Everything saved as one JsonUtility string. Times are UTC ticks, dates local-day ticks; 0
-	/// means never.
-	/// </summary>
+	// Times are UTC ticks, dates local-day ticks; 0 means never.
 	[Serializable]
 	private class SaveData
 	{
-		public int coins = 1000;
-		public int keys = 20;
+		public int coins;
+		public int keys;
 		public int fragments;
 		public int[] tokens = new int[AttributeCount];
 		public int[] upgrades = new int[Enum.GetValues(typeof(PropType)).Length];
@@ -127,8 +117,6 @@ public class GameDataInfo
 		dirty = true;
 	}
 
-	#region Currencies
-
 	public int amountOfCoins
 	{
 		get { return data.coins; }
@@ -161,10 +149,6 @@ public class GameDataInfo
 		return int.MaxValue;
 	}
 
-	/// <summary>
-	/// Takes price from the currency and returns true, or changes nothing and returns false when
-	/// there is too little. Free costs nothing.
-	/// </summary>
 	public bool SpendCurrency(Characters.UnlockType type, int price)
 	{
 		if (GetCurrencyAmount(type) < price)
@@ -200,10 +184,6 @@ public class GameDataInfo
 		SetAttributeTokenAmount(type, GetAttributeTokenAmount(type) + amount);
 	}
 
-	#endregion
-
-	#region Upgrades
-
 	public int GetUpgradeAmount(PropType type)
 	{
 		return data.upgrades[(int)type];
@@ -219,9 +199,6 @@ public class GameDataInfo
 		}
 	}
 
-	/// <summary>
-	/// Uses one unit; with none left nothing changes.
-	/// </summary>
 	public void UseUpgrade(PropType type)
 	{
 		if (data.upgrades[(int)type] > 0)
@@ -234,10 +211,6 @@ public class GameDataInfo
 	{
 		return PropType.attributeCM + (int)type;
 	}
-
-	#endregion
-
-	#region Characters
 
 	public int currentCharacter
 	{
@@ -267,9 +240,6 @@ public class GameDataInfo
 		return Characters.characterData[type].unlockType == Characters.UnlockType.free || data.unlockedCharacters.Contains((int)type);
 	}
 
-	/// <summary>
-	/// Theme 0, the own look, is unlocked with the character.
-	/// </summary>
 	public bool IsThemeUnlockedForCharacter(Characters.CharacterType type, int themeId)
 	{
 		CharacterTheme theme = CharacterThemes.GetThemeForCharacter(type, themeId);
@@ -301,9 +271,6 @@ public class GameDataInfo
 		return Characters.characterOrder.FindAll(IsCharacterTypeUnlock).Count;
 	}
 
-	/// <summary>
-	/// True when some locked character or theme can be paid with what the player has.
-	/// </summary>
 	public bool CanUnlockCharacterOrCTheme()
 	{
 		foreach (Characters.CharacterType type in Characters.characterOrder)
@@ -321,9 +288,6 @@ public class GameDataInfo
 		return false;
 	}
 
-	/// <summary>
-	/// Fragments still missing to unlock every locked character and theme sold for fragments.
-	/// </summary>
 	public int GetNeedFragmentsSum()
 	{
 		int sum = 0;
@@ -353,21 +317,11 @@ public class GameDataInfo
 		dirty = true;
 	}
 
-	/// <summary>
-	/// Tiers of the character the character screen shows, which may differ from the one played.
-	/// </summary>
 	public int GetTiersOfCurrentShowCharacter(AttributeType type)
 	{
 		return GetTiersOfCurrentCharacter(CharacterScreenManager.Instance.CurrentShowCharacterType, type);
 	}
 
-	#endregion
-
-	#region Progress and flags
-
-	/// <summary>
-	/// Finishing the tutorial asks the main menu to show the character screen once.
-	/// </summary>
 	public bool tutorialCompleted
 	{
 		get { return data.tutorialCompleted; }
@@ -382,9 +336,6 @@ public class GameDataInfo
 		}
 	}
 
-	/// <summary>
-	/// True once the first start has been recorded.
-	/// </summary>
 	public bool isFirstOpenDay
 	{
 		get { return data.isFirstOpenDay; }
@@ -407,10 +358,6 @@ public class GameDataInfo
 		get { return data.achievementProgress; }
 	}
 
-	#endregion
-
-	#region Leaderboard
-
 	public TopRunData TopRunData
 	{
 		get { return topRunData; }
@@ -426,9 +373,7 @@ public class GameDataInfo
 		get { return data.weeklyHighestScore; }
 	}
 
-	/// <summary>
-	/// Takes the score the server accepted, kept by TopRunManager.PushScore under "Score".
-	/// </summary>
+	// The score the server accepted, kept by TopRunManager.PushScore under "Score".
 	public void SetWeeklyHighestScore()
 	{
 		int pushed = PlayerPrefs.GetInt("Score", 9722) ^ 9722;
@@ -444,9 +389,6 @@ public class GameDataInfo
 		dirty = true;
 	}
 
-	/// <summary>
-	/// The last pulled weekly list, saved in TopRunListAdapter's text form.
-	/// </summary>
 	public TopRunListAdapter PendingTopRun
 	{
 		get
@@ -465,10 +407,6 @@ public class GameDataInfo
 			dirty = true;
 		}
 	}
-
-	#endregion
-
-	#region Chests
 
 	private static DateTime UtcTime(long ticks)
 	{
@@ -502,9 +440,6 @@ public class GameDataInfo
 		set { data.goldChestsOpened = value; dirty = true; }
 	}
 
-	/// <summary>
-	/// Time until the copper chest may open again; negative once it may.
-	/// </summary>
 	public TimeSpan CopperWaitingTime
 	{
 		get { return UtcTime(data.copperOpenTime).AddHours(Chest._chestData[(int)Chest.Type.Copper].hours) - DateTime.UtcNow; }
@@ -520,17 +455,11 @@ public class GameDataInfo
 		get { return data.copperFreeViewDay == DateTime.Today.Ticks ? data.copperFreeViews : 0; }
 	}
 
-	/// <summary>
-	/// While the copper timer runs, a video may open the chest, up to the daily limit.
-	/// </summary>
 	public bool CanOpenCopperChestWithFreeView()
 	{
 		return CopperWaitingTime.Ticks > 0 && CopperFreeViewsToday < CopperFreeViewsPerDay;
 	}
 
-	/// <summary>
-	/// Restarts the copper timer; an opening before the timer ended counts as a free view.
-	/// </summary>
 	public void OpenCopperChest()
 	{
 		if (CopperWaitingTime.Ticks > 0)
@@ -554,9 +483,6 @@ public class GameDataInfo
 		set { data.canOpenNow = value; dirty = true; }
 	}
 
-	/// <summary>
-	/// Time left of the silver wait; negative when it is over or was never started.
-	/// </summary>
 	public TimeSpan SliverWaitingTime
 	{
 		get { return UtcTime(data.sliverStartTime).AddHours(Chest._chestData[(int)Chest.Type.Sliver].hours) - DateTime.UtcNow; }
@@ -569,17 +495,11 @@ public class GameDataInfo
 		ChestChanged();
 	}
 
-	/// <summary>
-	/// A started silver wait has run out and the chest waits to be opened.
-	/// </summary>
 	public bool CanSliverOpenNow()
 	{
 		return data.sliverStartTime != 0 && SliverWaitingTime.Ticks <= 0;
 	}
 
-	/// <summary>
-	/// Ends the silver wait at once; the caller has taken the keys.
-	/// </summary>
 	public void OpenSliverChestImmediately()
 	{
 		data.sliverStartTime = 0;
@@ -593,18 +513,12 @@ public class GameDataInfo
 		ChestChanged();
 	}
 
-	#endregion
-
-	#region Daily landing
-
 	public bool HasReceivedDailyLandingToday
 	{
 		get { return data.dailyLandingDate == DateTime.Today.Ticks; }
 	}
 
-	/// <summary>
-	/// Days received in the current streak. A missed day or a finished week starts again at 0.
-	/// </summary>
+	// Days received in the streak; a missed day or a finished week starts again at 0.
 	public int DailyLandingDay
 	{
 		get
@@ -617,9 +531,6 @@ public class GameDataInfo
 		}
 	}
 
-	/// <summary>
-	/// Pays the next day's award once per day, then calls onDone either way.
-	/// </summary>
 	public void ReceiveDailyLandingPayout(Action onDone)
 	{
 		if (!HasReceivedDailyLandingToday)
@@ -656,5 +567,4 @@ public class GameDataInfo
 		}
 	}
 
-	#endregion
 }

@@ -9,7 +9,6 @@ public class GameStats
 
 	public int meters;
 	public float duration;
-	public int coins;
 	public int doubleCoinsPickups;
 	public int coinMagnetsPickups;
 	public int springJumpPickups;
@@ -21,7 +20,6 @@ public class GameStats
 	{
 		meters = 0;
 		duration = 0f;
-		coins = 0;
 		doubleCoinsPickups = 0;
 		coinMagnetsPickups = 0;
 		springJumpPickups = 0;

@@ -11,7 +11,7 @@ public class RaceGameOverCell : MonoBehaviour
 	public void Set(int score, string country, string name, int type, int themeId, bool mine = false)
 	{
 		// Score is in milliseconds. For example, 75500 shows as "01:15:500".
-		this.score.text = string.Format("{0:00}:{1:00}:{2:00}", score / (60 * 1000), (score / 1000) % 60, score % 1000);
+		this.score.text = string.Format("{0:00}:{1:00}:{2:000}", score / (60 * 1000), (score / 1000) % 60, score % 1000);
 		// Country sprites use the "@2x" name suffix.
 		this.country.spriteName = country + "@2x";
 		if(mine) playerName.color = Color.yellow;

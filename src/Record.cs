@@ -13,6 +13,12 @@ public class Record
 	public int CurrentRaceIndex = 1;
 	public readonly SingleRaceHandleData data = new SingleRaceHandleData();
 
+	/// <summary>The Parse class holding the records of this race.</summary>
+	public string RankTag
+	{
+		get { return "Race" + CurrentRaceIndex; }
+	}
+
 	public float RaceTime
 	{
 		get { return data.time * 0.001f; }

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Keeps what is sounding: the music loop, whether the background music plays, the sounds
-/// started and not yet stopped (loops), and the last sound played.
+/// Keeps what is sounding: the music loop, whether the background music plays, and the loops
+/// started and not yet stopped.
 /// </summary>
 public class SoundManager
 {
@@ -10,7 +10,6 @@ public class SoundManager
 
 	public LoopType loopState;
 	public bool backgroundOn = true;
-	public AudioClipInfo lastPlayed;
 	public readonly List<AudioClipInfo> playing = new List<AudioClipInfo>();
 
 	public void SetLoopState(LoopType type)
@@ -25,7 +24,6 @@ public class SoundManager
 
 	public void PlayAudioClip(AudioClipInfo info)
 	{
-		lastPlayed = info;
 		if (info != null && info.loop && !playing.Contains(info))
 		{
 			playing.Add(info);

@@ -1,16 +1,12 @@
 /// <summary>
-/// Decides where the upgrade pickups of a run appear: one every spawnDistance, counted from the
-/// start of the run.
+/// Places the upgrade pickups of a run. The track holds no pickups, so a new run has nothing to
+/// reset.
 /// </summary>
 public class SpawnUpgradeManager
 {
 	public static readonly SpawnUpgradeManager Instance = new SpawnUpgradeManager();
 
-	public float spawnDistance = 2000f;
-	public float nextSpawnZ;
-
 	public void Restart()
 	{
-		nextSpawnZ = spawnDistance;
 	}
 }

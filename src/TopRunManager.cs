@@ -108,7 +108,7 @@ public class TopRunManager : MonoBehaviour {
 		// The score is stored XORed with 9722, and XORing again restores it; a missing key reads
 		// back as 0.
 		if (PlayerPrefs.HasKey ("Week")) {
-			PushScore (PlayerPrefs.GetString ("LeaderboardTag"), PlayerPrefs.GetInt ("Score", 9722) ^ 9722, string.Empty, PlayerPrefs.GetString ("Week"), string.Empty, null, null);
+			PushScore (PlayerPrefs.GetString ("LeaderboardTag"), PlayerPrefs.GetInt ("Score", 9722) ^ 9722, string.Empty, string.Empty, PlayerPrefs.GetString ("Week"), null, null);
 		}
 		if (PlayerPrefs.HasKey ("UserName")) {
 			UpdateUserName (PlayerPrefs.GetString ("UserName"), null);

@@ -16,8 +16,16 @@ public static class Play
 		{
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "runner-test-" + Path.GetRandomFileName());
 		}
-		// A second scene in one process is a new start of the game: the boot's run-once flag is reset.
+		// A second scene in one process is a new start of the game: the boot's run-once flag and the
+		// game's private singletons are cleared, so each loads anew.
 		typeof(GlobalInit).GetField("hasExcuted", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+		foreach (System.Type type in typeof(Game).Assembly.GetTypes())
+		{
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+			{
+				if (f.FieldType == type && !f.IsInitOnly) f.SetValue(null, null);
+			}
+		}
 		PlayerPrefsReload();
 		Scene.Build();
 		Host.Frames(1);
@@ -60,7 +68,7 @@ public class BootTests
 		Assert.Equal("MainMenuUI", UIScreenController.Instance.GetTopScreenName());
 		Assert.True(Game.Instance.IsInTopMenu.Value);
 		Assert.True(CharacterCamera.Instance.transform.parent.GetComponent<Animation>()["menuIdle"].enabled);
-		Assert.Contains("UI Root/MainMenuUI/TopRight/HelmetCount: \"", Host.Show());
+		Assert.Contains("UI Root/DailyRewardsPopup", Host.Show());
 		Animation character = Character.Instance.characterModel.characterAnimation;
 		Assert.True(character["idle_rummage"].enabled || character["idle_look"].enabled);
 	}

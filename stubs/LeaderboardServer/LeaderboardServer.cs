@@ -190,8 +190,8 @@ public class LeaderboardServer
 	}
 
 	/// <summary>
-	/// Ranks start to end-1 (0-based, end excluded), preceded by the asking player's own entry (r 0 and s 0 without a score yet).
-	/// Each entry is {"r":rank,"s":score,"i":"info JSON string"}. Status 1 when the range holds nobody.
+	/// Ranks start to end-1 (0-based, end excluded), preceded by the asking player's own entry (r -1 and s 0 without a score yet).
+	/// Each entry is {"r":rank,"s":score,"i":"info JSON string"}. Status 1 when a range past the first rank holds nobody.
 	/// </summary>
 	string List(IDictionary<string, string> form, string key, string uid)
 	{
@@ -203,13 +203,13 @@ public class LeaderboardServer
 		List<Entry> ranked = Board(form).OrderByDescending(e => e.score).ThenBy(e => e.seq).ToList();
 		int start = Math.Max(0, Number(form, "start", 0));
 		int end = Math.Min(ranked.Count, Number(form, "end", 20));
-		if (start >= end)
+		if (start > 0 && start >= end)
 		{
-			return Status(1, "No data");
+			return Status(1, "No data after your rank");
 		}
 		int own = ranked.FindIndex(e => e.uid == uid);
 		List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
-		rows.Add(Row(own + 1, own >= 0 ? ranked[own].score : 0, info));
+		rows.Add(Row(own >= 0 ? own + 1 : -1, own >= 0 ? ranked[own].score : 0, info));
 		for (int i = start; i < end; i++)
 		{
 			rows.Add(Row(i + 1, ranked[i].score, players[Field(form, "appid") + "|" + ranked[i].uid]));

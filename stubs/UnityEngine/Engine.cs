@@ -36,7 +36,7 @@ namespace UnityEngine
 			Broadcast("Update");
 			foreach (Coroutine co in coroutines.ToArray())
 			{
-				if (!co.done && !co.Waiting) co.Step();
+				if (!co.done && co.lastFrame != Time.frameCount && !co.Waiting) co.Step();
 			}
 			coroutines.RemoveAll(c => c.done);
 			foreach (Invocation inv in invokes.OrderBy(i => i.due).ToArray())
@@ -198,10 +198,10 @@ namespace UnityEngine
 			Call(b, on ? "OnEnable" : "OnDisable", null, false);
 		}
 
-		internal static void HierarchyActiveChanged(Transform t, bool active)
+		internal static void HierarchyActiveChanged(Transform t, bool active, bool root = true)
 		{
 			GameObject go = t.gameObject;
-			if (!go.activeSelfField) return;
+			if (!root && !go.activeSelfField) return;
 			foreach (Component c in go.components.ToArray())
 			{
 				if (active) Activate(c);
@@ -211,7 +211,7 @@ namespace UnityEngine
 					if (c is MonoBehaviour) ((MonoBehaviour)c).StopAllCoroutines();
 				}
 			}
-			foreach (Transform child in t.children.ToArray()) HierarchyActiveChanged(child, active);
+			foreach (Transform child in t.children.ToArray()) HierarchyActiveChanged(child, active, false);
 		}
 
 		internal static void DestroyNow(Object o)

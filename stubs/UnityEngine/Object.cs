@@ -93,12 +93,23 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (isAsset || destroyed) return false;
+				if (destroyed) return false;
 				for (Transform t = transform; t != null; t = t.parentField)
 				{
-					if (!t.gameObject.activeSelfField) return false;
+					if (!t.gameObject.activeSelfField || t.gameObject.isAsset) return false;
 				}
 				return true;
+			}
+		}
+		internal bool InAsset
+		{
+			get
+			{
+				for (Transform t = transform; t != null; t = t.parentField)
+				{
+					if (t.gameObject.isAsset) return true;
+				}
+				return false;
 			}
 		}
 		public void SetActive(bool value)
@@ -140,7 +151,7 @@ namespace UnityEngine
 		}
 		static void Collect<T>(Transform t, bool includeInactive, List<T> list)
 		{
-			if (!includeInactive && !t.gameObject.activeInHierarchy && !t.gameObject.isAsset) return;
+			if (!includeInactive && !t.gameObject.activeInHierarchy && !t.gameObject.InAsset) return;
 			list.AddRange(t.gameObject.GetComponents<T>());
 			foreach (Transform child in t.children.ToArray()) Collect(child, includeInactive, list);
 		}
@@ -296,6 +307,7 @@ namespace UnityEngine
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		object waitingFor;
 		internal bool done;
+		internal int lastFrame = -1;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
@@ -320,6 +332,7 @@ namespace UnityEngine
 		/// <summary>Runs the coroutine until its next yield that waits.</summary>
 		internal void Step()
 		{
+			lastFrame = Time.frameCount;
 			while (!done && stack.Count > 0)
 			{
 				if (owner.destroyed) { done = true; return; }

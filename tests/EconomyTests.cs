@@ -1,0 +1,395 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Jobs 6, 7, 8, 13, 14, 15, 18: characters, chests, chest popup, purchases and rewards, daily
+// landing, debug panel, chest tables; then the rules they rest on.
+[Collection("engine")]
+public class EconomyTests
+{
+	const BindingFlags Any = BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+	static GameDataInfo Data { get { return GameDataInfo.Instance; } }
+
+	static string Run(string command)
+	{
+		Host.Run(command);
+		return Host.Show();
+	}
+
+	static bool Shown(string name)
+	{
+		return UIScreenController.Instance.transform.Find(name).gameObject.activeSelf;
+	}
+
+	/// <summary>Moves a saved time (UTC ticks) of the chest state back, as if that much time had passed.</summary>
+	static void Pass(string field, TimeSpan time)
+	{
+		object data = typeof(GameDataInfo).GetField("data", Any).GetValue(Data);
+		FieldInfo f = data.GetType().GetField(field);
+		f.SetValue(data, (long)f.GetValue(data) - time.Ticks);
+	}
+
+	static void OpenScreen(string name)
+	{
+		Host.Run("send \"UI Root\" PushScreen " + name);
+	}
+
+	[Fact]
+	public void CharacterScreenBrowsesBuysAndUpgrades()
+	{
+		Play.Start();
+		Data.amountOfCoins = 1500;
+		OpenScreen("CharacterScreen");
+		Assert.Contains("CharacterScreen/PetName: \"Cat\"", Host.Show());
+		Assert.Contains("SelectButton(Clone)/Select/Label: \"Selected\"", Host.Show());
+
+		string show = Run("send CharacterScreen OnRightArrowClick");
+		Assert.Contains("PetName: \"Tiger\"", show);
+		Assert.Contains("SelectButton(Clone)/Buy/Amount: \"1000\"", show);
+		Assert.Contains("Attributes/Mask", show);
+
+		// 1000 for the tiger, then 200 for the task "Own 2 characters".
+		show = Run("tap SelectButton(Clone)");
+		Assert.Equal(700, Data.amountOfCoins);
+		Assert.Equal((int)Characters.CharacterType.tiger, Data.currentCharacter);
+		Assert.Contains("Select/Label: \"Selected\"", show);
+		Assert.DoesNotContain("Attributes/Mask", show);
+		Assert.Contains("CharacterScreen/Coins: \"700\"", show);
+
+		Data.SetAttributeTokenAmount(AttributeType.CM, 15);
+		show = Run("tap Grid/00CM/Upgrade");
+		Assert.Equal(1, Data.GetTiersOfCurrentCharacter(Characters.CharacterType.tiger, AttributeType.CM));
+		Assert.Equal(5, Data.GetAttributeTokenAmount(AttributeType.CM));
+		Assert.Contains("00CM/Slot0: [attribute_slot_2]", show);
+		Assert.Contains("00CM/Upgrade/Need: \"20\"", show);
+
+		show = Run("tap BuyHelmet");
+		Assert.Equal(600, Data.amountOfCoins);
+		Assert.Contains("BuyHelmet/Amount: \"5\"", show);
+
+		Run("send CharacterScreen OnLeftArrowClick");
+		Run("tap SelectButton(Clone)");
+		Assert.Equal((int)Characters.CharacterType.cat, Data.currentCharacter);
+		show = Run("send CharacterScreen OnLeftArrowClick");
+		Assert.Contains("PetName: \"Fox\"", show);
+		show = Run("tap Themes/Theme1");
+		Assert.Contains("Locked/Description: \"Collect 20 fragments from chests\"", show);
+	}
+
+	[Fact]
+	public void ChestScreenOpensCopperGoldAndSilverAndBuysSlots()
+	{
+		Play.Start();
+		Data.amountOfCoins = 600;
+		Data.amountOfKeys = 40;
+		OpenScreen("ChestScreen");
+		Assert.Contains("Gold/BuyButton/Price: \"20\"", Host.Show());
+
+		Run("send Copper OnOpenButtonClick");
+		Assert.True(Shown("ChestPopup"));
+		Assert.True(Data.CopperWaitingTime.Ticks > 0);
+		Assert.Contains("Copper/CountDown/Time: \"00:29:5", Run("send ChestPopup TapToEnd"));
+
+		Run("send Gold OnBuyButtonClick");
+		Assert.True(Shown("ChestPopup"));
+		Assert.Equal(Chest.Type.Gold, ChestScreenManager.chestTypeOfOpened);
+		Run("send ChestPopup TapToEnd");
+		int keys = Data.amountOfKeys, coins = Data.amountOfCoins;
+
+		string show = Run("tap Sliver/OpenButton");
+		Assert.Equal(coins - 500, Data.amountOfCoins);
+		Assert.True(Data.SliverWaitingTime.TotalHours > 2.4);
+		Assert.Contains("OpenImmediately/Price: \"5\"", show);
+		// 5 keys paid, then the first silver chest gives 2 to 5.
+		Run("tap Sliver/OpenButton");
+		Assert.InRange(Data.amountOfKeys, keys - 3, keys);
+		Assert.True(Shown("ChestPopup"));
+		Assert.Equal(Chest.Type.Sliver, ChestScreenManager.chestTypeOfOpened);
+		Assert.Contains("Sliver/OpenButton/Buy/Price: \"500\"", Run("send ChestPopup TapToEnd"));
+
+		keys = Data.amountOfKeys;
+		show = Run("tap ChestList/Table/001");
+		Assert.Equal(keys - 10, Data.amountOfKeys);
+		Assert.Equal(2, Data.SliverChestContainerCount);
+		Assert.Contains("Table/002/Unlock/BuyButton", show);
+		show = Run("send ChestList OnRightClick");
+		Assert.Contains("ChestList/LeftArrow", show);
+	}
+
+	[Fact]
+	public void ChestPopupGrantsTheRollAndTapEndsIt()
+	{
+		Play.Start();
+		OpenScreen("ChestScreen");
+		Run("send Copper OnOpenButtonClick");
+		Host.Frames(240);
+		string show = Host.Show();
+		Assert.InRange(Data.amountOfCoins, 100, 300);
+		Assert.InRange(Data.amountOfKeys, 1, 2);
+		Assert.InRange(Data.GetAttributeTokenAmount(AttributeType.CM), 10, 20);
+		Assert.Contains("Lable(Clone): \"X " + Data.amountOfCoins + "\"", show);
+		Assert.Contains("TapToEnd(Clone)/Label: \"Tap To Continue\"", show);
+		Assert.Contains("ChestScreen/Coins: \"" + Data.amountOfCoins + "\"", show);
+
+		show = Run("send ChestPopup TapToEnd");
+		Assert.False(Shown("ChestPopup"));
+		Assert.DoesNotContain("Lable(Clone)", show);
+		Assert.Equal(0, UIModelController.Instance.CelebrationPopupAnchor.transform.childCount);
+	}
+
+	[Fact]
+	public void PaymentsAndRewardAdsGrantThroughSdkEvents()
+	{
+		Play.Start();
+		RiseSdk.Instance.Pay(5);
+		Host.Frames(2);
+		Assert.Equal(0, Data.amountOfKeys);
+		try
+		{
+			RiseSdk.TestPaymentResult = RiseSdk.PaymentResult.SUCCESS;
+			RiseSdk.Instance.Pay(5);
+			Host.Frames(2);
+			Assert.Equal(10, Data.amountOfKeys);
+		}
+		finally
+		{
+			RiseSdk.TestPaymentResult = RiseSdk.PaymentResult.FAILED;
+		}
+
+		try
+		{
+			RiseSdk.TestRewardAvailable = true;
+			RiseSdk.Instance.ShowRewardAd(1);
+			Host.Frames(2);
+			Assert.True(Shown("FreeRewardPopup"));
+			Run("tap FreeRewardPopup/Get");
+			Assert.Equal(12, Data.amountOfKeys);
+
+			RiseSdk.Instance.ShowRewardAd(5);
+			Host.Frames(2);
+			Assert.True(Shown("FreeRewardPopup"));
+			Assert.False(Host.Find("MainMenuUI").GetComponent<MainScreen>().FreeRewardBtn.activeSelf);
+			Run("tap FreeRewardPopup/Close");
+			Assert.False(Shown("FreeRewardPopup"));
+			Assert.Equal(0, Data.amountOfCoins);
+		}
+		finally
+		{
+			RiseSdk.TestRewardAvailable = false;
+		}
+		Run("send MainMenuUI FreeRewardOnClick");
+		Assert.Equal(12, Data.amountOfKeys);
+
+		PurchaseHandler.Instance.PurchaseUpgrade(PropType.sliverChest, () => { }, () => { });
+		Host.Frames(1);
+		Assert.Contains("NotEnoughPopup/Title: \"Not Enough coins\"", Host.Show());
+		Run("tap NotEnoughPopup/Buy");
+		Assert.False(Shown("NotEnoughPopup"));
+		Assert.Equal("ChestScreen", UIScreenController.Instance.GetTopScreenName());
+	}
+
+	[Fact]
+	public void DailyLandingPaysOncePerDay()
+	{
+		Play.Start();
+		Assert.True(Shown("DailyRewardsPopup"));
+		Assert.Contains("Day1/Today", Host.Show());
+		string show = Run("send DailyRewardsPopup OnReceiceClick");
+		Assert.Equal(200, Data.amountOfCoins);
+		Assert.Contains("Day1/Received", show);
+		Assert.DoesNotContain("Today", show);
+		Run("send DailyRewardsPopup OnReceiceClick");
+		Assert.Equal(200, Data.amountOfCoins);
+		Run("send \"UI Root\" ClosePopup DailyRewardsPopup");
+		Assert.False(Shown("DailyRewardsPopup"));
+
+		Engine.Quit();
+		Play.Start(false);
+		Assert.False(Shown("DailyRewardsPopup"));
+		Assert.Equal(1, Data.DailyLandingDay);
+	}
+
+	[Fact]
+	public void DebugPanelTogglesBySwipesAndEditsValues()
+	{
+		Play.Start();
+		DebugData panel = DebugData.Instance;
+		Run("swipe up");
+		Run("swipe left");
+		Assert.False(panel.enabled);
+		foreach (string dir in new[] { "down", "left", "right" }) Run("swipe " + dir);
+		Assert.True(panel.enabled);
+
+		Run("type 0 1500");
+		Run("type 1 30");
+		Run("type 3 7");
+		Run("type 8 2");
+		Assert.Equal(1500, Data.amountOfCoins);
+		Assert.Equal(30, Data.amountOfKeys);
+		Assert.Equal(7, Data.GetAttributeTokenAmount(AttributeType.CM));
+		Assert.Equal(2, Data.GetTiersOfCurrentCharacter(Characters.CharacterType.cat, AttributeType.DC));
+
+		foreach (string dir in new[] { "up", "down", "left", "right" }) Run("swipe " + dir);
+		Assert.False(panel.enabled);
+	}
+
+	[Fact]
+	public void ChestTablesSaveAndLoadRoundTrip()
+	{
+		Play.Start();
+		string dataPath = Application.dataPath;
+		string copy = Path.Combine(Path.GetTempPath(), "runner-data-" + Path.GetRandomFileName());
+		Directory.CreateDirectory(Path.Combine(copy, "Resources", "Text", "Chest"));
+		try
+		{
+			Application.dataPath = copy;
+			Chest._prizeTables[1][2].weight = 9f;
+			Chest._prizeTables[1][2].entries[0].max = 77;
+			Chest._chestData[1].unit = 15;
+			Assert.True(Chest.SavePrizeTables());
+			Assert.True(Chest.SaveChestData());
+			Chest._prizeTables = null;
+			Chest._chestData = null;
+			Chest.LoadFile();
+			Assert.Equal(3, Chest._prizeTables.Length);
+			Assert.Equal(9f, Chest._prizeTables[1][2].weight);
+			Assert.Equal(77, Chest._prizeTables[1][2].entries[0].max);
+			Assert.Equal(CelebrationRewardType.keys, Chest._prizeTables[1][2].entries[0].itemType);
+			Assert.Equal(15, Chest._chestData[1].unit);
+			Assert.Equal(2.5f, Chest._chestData[1].hours);
+		}
+		finally
+		{
+			Application.dataPath = dataPath;
+			Chest.LoadFile();
+			Directory.Delete(copy, true);
+		}
+	}
+
+	// ---- rules ----
+
+	[Fact]
+	public void ChestPriceIsChargedPerStartedBlock()
+	{
+		Chest.LoadFile();
+		Chest.ChestData sliver = Chest._chestData[(int)Chest.Type.Sliver];
+		Assert.Equal(4, sliver.CalcPriceForOpenInmmediately(TimeSpan.FromMinutes(95)));
+		Assert.Equal(3, sliver.CalcPriceForOpenInmmediately(TimeSpan.FromMinutes(90)));
+		Assert.Equal(1, sliver.CalcPriceForOpenInmmediately(TimeSpan.FromSeconds(1)));
+		Assert.Equal(20, Chest._chestData[(int)Chest.Type.Gold].GetTotalPrice());
+	}
+
+	[Fact]
+	public void RollsGiveFirstOpenRewardOncePerTierThenPickByWeight()
+	{
+		Play.Start();
+		Chest.PrizeEntry first = Chest.Roll(Chest.Type.Copper);
+		Assert.Equal(100, first.entries[0].min);
+		Assert.Equal(1000, Chest.Roll(Chest.Type.Gold).entries[0].min);
+		Assert.Equal(300, Chest.Roll(Chest.Type.Sliver).entries[0].min);
+
+		Chest.PrizeEntry[] table = Chest._prizeTables[0];
+		try
+		{
+			Chest._prizeTables[0] = new[] { table[0], table[1], table[2] };
+			table[0].weight = 1f;
+			table[1].weight = 0f;
+			table[2].weight = 3f;
+			int[] picks = new int[3];
+			for (int i = 0; i < 4000; i++) picks[Array.IndexOf(table, Chest.Roll(Chest.Type.Copper))]++;
+			Assert.Equal(0, picks[1]);
+			Assert.InRange(picks[0], 850, 1150);
+		}
+		finally
+		{
+			Chest.LoadFile();
+		}
+	}
+
+	[Fact]
+	public void ChestWaitingTimesDriveEachChestsState()
+	{
+		Play.Start();
+		OpenScreen("ChestScreen");
+		Assert.Contains("Copper/OpenButton", Host.Show());
+		Data.OpenCopperChest();
+		Assert.True(Data.CanOpenCopperChestWithFreeView());
+		Pass("copperOpenTime", TimeSpan.FromMinutes(31));
+		Run("send \"UI Root\" GoBack");
+		OpenScreen("ChestScreen");
+		Assert.Contains("Copper/ViewButton", Host.Show());
+		Pass("copperOpenTime", TimeSpan.FromHours(5));
+		Assert.False(Data.CanOpenCopperChestWithFreeView());
+		Run("send \"UI Root\" GoBack");
+		Assert.Contains("ChestStatus/Free", Host.Show());
+		OpenScreen("ChestScreen");
+		Assert.Contains("Copper/OpenButton", Host.Show());
+
+		Assert.False(Data.CanSliverOpenNow());
+		Run("send \"UI Root\" GoBack");
+		Data.StartOpenSliverChest();
+		Assert.False(Data.CanSliverOpenNow());
+		Host.Frames(2);
+		Assert.Contains("ChestStatus/Counting/Time: \"02:29:5", Host.Show());
+		Pass("sliverStartTime", TimeSpan.FromHours(3));
+		Host.Frames(2);
+		Assert.True(Data.CanSliverOpenNow());
+		Assert.Contains("ChestStatus/Opened", Host.Show());
+		Assert.DoesNotContain("ChestStatus/Free", Host.Show());
+	}
+
+	[Fact]
+	public void PurchasesWithTooFewCoinsOrKeysChangeNothing()
+	{
+		Play.Start();
+		Data.amountOfCoins = 400;
+		Data.amountOfKeys = 9;
+		OpenScreen("ChestScreen");
+		Run("send Gold OnBuyButtonClick");
+		Run("tap ChestList/Table/001");
+		Run("tap Sliver/OpenButton");
+		Assert.Equal(9, Data.amountOfKeys);
+		Assert.Equal(400, Data.amountOfCoins);
+		Assert.Equal(1, Data.SliverChestContainerCount);
+		Assert.Equal(0, Data.GetUpgradeAmount(PropType.sliverChest));
+		Assert.False(Shown("ChestPopup"));
+		Assert.True(Shown("NotEnoughPopup"));
+
+		Run("send NotEnoughPopup OnCancelClicked");
+		Assert.False(Shown("NotEnoughPopup"));
+		PurchaseHandler.Instance.PurchaseCharacter(Characters.CharacterType.panda, 0);
+		Assert.False(Data.IsCharacterTypeUnlock(Characters.CharacterType.panda));
+		Assert.Equal(400, Data.amountOfCoins);
+	}
+
+	[Fact]
+	public void PlayerDataSurvivesSaveAndNewLoad()
+	{
+		Play.Start();
+		Data.amountOfCoins = 1234;
+		Data.amountOfKeys = 56;
+		Data.amountOfFragments = 7;
+		Data.IncreaseUpgradeAmount(PropType.helmet, 3);
+		Data.UnlockCharacter(Characters.CharacterType.fox);
+		Data.currentCharacter = (int)Characters.CharacterType.fox;
+		Data.SetCurrentCharacterAttributeTier(Characters.CharacterType.fox, AttributeType.FP, 4);
+		Data.SetAttributeTokenAmount(AttributeType.DM, 8);
+		Data.StartOpenSliverChest();
+		TimeSpan wait = Data.SliverWaitingTime;
+		Engine.Quit();
+
+		Play.Start(false);
+		Assert.Equal(1234, Data.amountOfCoins);
+		Assert.Equal(56, Data.amountOfKeys);
+		Assert.Equal(7, Data.amountOfFragments);
+		Assert.Equal(3, Data.GetUpgradeAmount(PropType.helmet));
+		Assert.True(Data.IsCharacterTypeUnlock(Characters.CharacterType.fox));
+		Assert.Equal((int)Characters.CharacterType.fox, Data.currentCharacter);
+		Assert.Equal(4, Data.GetTiersOfCurrentCharacter(Characters.CharacterType.fox, AttributeType.FP));
+		Assert.Equal(8, Data.GetAttributeTokenAmount(AttributeType.DM));
+		Assert.InRange((wait - Data.SliverWaitingTime).TotalSeconds, 0, 5);
+	}
+}
