@@ -24,7 +24,14 @@ public static class Host
 		while ((line = Console.ReadLine()) != null)
 		{
 			if (line.Trim() == "quit") break;
-			Console.Write(Run(line));
+			try
+			{
+				Console.Write(Run(line));
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("error: " + e.Message);
+			}
 		}
 		Engine.Quit();
 	}

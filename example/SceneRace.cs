@@ -25,6 +25,14 @@ public static partial class Scene
 		Set(progress, "other2", Sprite(bar.transform, "Other2", "race_other").transform);
 		Set(progress, "rank", Label(bar.transform, "Place", ""));
 		Set(hud, "progress", progress);
+		CopyTransform[] nameplates = new CopyTransform[2];
+		for (int i = 0; i < nameplates.Length; i++)
+		{
+			nameplates[i] = Obj("Nameplate" + i, hud.transform, typeof(CopyTransform)).GetComponent<CopyTransform>();
+			Set(nameplates[i], "countrySpr", Sprite(nameplates[i].transform, "Country", ""));
+			Set(nameplates[i], "nameLbl", Label(nameplates[i].transform, "Name", ""));
+		}
+		Set(hud, "nameplates", nameplates);
 
 		RaceGameOverScreen over = Screen("RaceGameoverUI", typeof(RaceGameOverScreen)).GetComponent<RaceGameOverScreen>();
 		RaceGameOverCell[] cells = new RaceGameOverCell[3];

@@ -8,9 +8,23 @@ public class RaceHud : MonoBehaviour
 	[SerializeField]
 	RacePorgress progress;
 
+	[SerializeField]
+	CopyTransform[] nameplates;
+
+	/// <summary>In a race, the bar and a nameplate over each ghost are shown.</summary>
 	void OnEnable()
 	{
-		progress.gameObject.SetActive(Game.Instance.IsInRaceGame);
+		bool race = Game.Instance.IsInRaceGame;
+		progress.gameObject.SetActive(race);
+		RacePlayer[] ghosts = { RaceManager.Instance.Character1, RaceManager.Instance.Character2 };
+		for (int i = 0; i < nameplates.Length; i++)
+		{
+			nameplates[i].gameObject.SetActive(race);
+			if (race)
+			{
+				nameplates[i].SetValue(ghosts[i].transform, Camera.main, ghosts[i].data.coutryCode, ghosts[i].data.playerName);
+			}
+		}
 	}
 
 	void Update()

@@ -18,19 +18,12 @@ public class RaceTests
 	/// <summary>A new start of the game with the tutorial done (its character screen prompt seen), the ghost files copied and an empty Parse server.</summary>
 	static string Start()
 	{
-		typeof(GameDataInfo).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		string save = Play.Start();
 		ParseStore.Reset();
-		NewParseController();
 		GameDataInfo.Instance.tutorialCompleted = true;
 		GameDataInfo.Instance.hasShownPlayerMenuPopup = true;
 		Assert.True(Host.FramesUntil(() => PlayerPrefs.GetInt("CopyStreamingToPersistent") == 1));
 		return save;
-	}
-
-	static void NewParseController()
-	{
-		typeof(ParseController).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 	}
 
 	/// <summary>Another player with a record of the race.</summary>
@@ -74,6 +67,7 @@ public class RaceTests
 		Assert.Equal(SingleRaceHandleData.Type.SwipeRight, Record.Instance.data.nodes.Single().type);
 		Assert.Equal(Character.Instance.z / 10f, Host.Find("RaceProgress/Mine").transform.localPosition.x, 0);
 		Assert.Contains("RaceProgress/Place: \"2\"", Host.Show());
+		Assert.Contains("Nameplate0/Name: \"Fast\"", Host.Show());
 
 		Assert.True(Host.FramesUntil(() => Top() == "RaceGameoverUI", 4000));
 		Assert.InRange(Record.Instance.RaceTime, 30f, 40f);
@@ -108,7 +102,7 @@ public class RaceTests
 		Seed("Bo", 38000);
 
 		// As after a reinstall on the device: no session, the same UID.
-		NewParseController();
+		typeof(ParseController).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		typeof(ParseUser).GetProperty("CurrentUser").SetValue(null, null);
 		StartRace();
 		Assert.Equal(name, ParseController.Instance.User.Username);

@@ -15,11 +15,9 @@ public class RunTests
 	/// <summary>A fresh save at the main menu, the daily popup closed; a finished tutorial and the stock given.</summary>
 	static void Menu(bool tutorialDone = true, int keys = 0, int helmets = 0)
 	{
-		Engine.Reset();
-		typeof(GameDataInfo).GetField("_instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
 		Play.Start();
 		Host.Frames(30);
-		Host.Run("tap DailyRewardsPopup/Close");
+		Host.Run("send \"UI Root\" ClosePopup DailyRewardsPopup");
 		GameDataInfo.Instance.tutorialCompleted = tutorialDone;
 		GameDataInfo.Instance.shouldShowPlayerMenuPopup = false;
 		GameDataInfo.Instance.amountOfKeys = keys;
