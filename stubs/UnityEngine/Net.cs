@@ -77,13 +77,14 @@ namespace UnityEngine
 			return null;
 		}
 
-		public bool isDone { get { return task.IsCompleted; } }
+		readonly int frame = Time.frameCount;
+		/// <summary>As in Unity, a WWW is updated between frames: never done in the frame it was made.</summary>
+		public bool isDone { get { return Time.frameCount != frame && task.IsCompleted; } }
 		public float progress { get { return isDone ? 1f : 0.5f; } }
 		public string error { get { task.Wait(); return failure; } }
 		public byte[] bytes { get { task.Wait(); return result; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 		public void Dispose() { }
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
 	}
 
 	public class AndroidJavaObject : IDisposable

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's scene components: Camera (perspective projection), Renderer, MeshFilter,
 // Mesh, colliders, CharacterController (a ground plane at y = 0), Animation with its clips and states,
-// AnimationCurve, AudioClip and AudioSource. Nothing is drawn or heard.
+// AnimationCurve and AudioClip. Nothing is drawn or heard.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,11 +11,7 @@ namespace UnityEngine
 	{
 		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f, depth;
 		public bool orthographic;
-		public int cullingMask = -1;
-		public Color backgroundColor;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
 		/// <summary>The first enabled camera tagged MainCamera.</summary>
 		public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera"); } }
 
@@ -36,31 +32,14 @@ namespace UnityEngine
 			Vector3 v = new Vector3((s.x / Screen.width * 2f - 1f) * half.x, (s.y / Screen.height * 2f - 1f) * half.y, s.z);
 			return transform.position + transform.rotation * v;
 		}
-		public Vector3 WorldToViewportPoint(Vector3 p)
-		{
-			Vector3 s = WorldToScreenPoint(p);
-			return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-		}
-		public Vector3 ViewportToWorldPoint(Vector3 v) { return ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z)); }
-	}
-
-	public class Material : Object
-	{
-		public Color color = Color.white;
-		public Material() { }
-		public Material(Material source) { color = source.color; name = source.name; }
 	}
 
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public Material material = new Material(), sharedMaterial;
-		public Material[] materials = new Material[0];
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public Bounds bounds { get { MeshFilter f = GetComponent<MeshFilter>(); return new Bounds(transform.position + (f != null && f.sharedMesh != null ? f.sharedMesh.bounds.center : Vector3.zero), f != null && f.sharedMesh != null ? f.sharedMesh.bounds.size : Vector3.zero); } }
 	}
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
 
 	public class Mesh : Object
 	{
@@ -90,8 +69,6 @@ namespace UnityEngine
 	{
 		public Vector3 center, size = Vector3.one;
 	}
-	public class SphereCollider : Collider { public Vector3 center; public float radius = 0.5f; }
-	public class CapsuleCollider : Collider { public Vector3 center; public float radius = 0.5f, height = 2f; }
 
 	[Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
@@ -119,9 +96,6 @@ namespace UnityEngine
 	}
 
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-	public enum AnimationBlendMode { Blend, Additive }
 
 	public class AnimationClip : Object
 	{
@@ -136,27 +110,21 @@ namespace UnityEngine
 		public AnimationClip clip;
 		public string name;
 		public bool enabled;
-		public float time, speed = 1f, weight;
-		public int layer;
+		public float time, speed = 1f;
 		public WrapMode wrapMode;
-		public AnimationBlendMode blendMode;
 		public float length { get { return clip.length; } }
-		public float normalizedTime { get { return clip.length > 0f ? time / clip.length : 0f; } set { time = value * clip.length; } }
 	}
 
 	/// <summary>Plays clips over time: a state's time advances with its speed, a non-looping one stops at its end.</summary>
 	public class Animation : Behaviour, IEnumerable<AnimationState>
 	{
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 		public List<AnimationState> states = new List<AnimationState>();
 
 		public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
 		public IEnumerator<AnimationState> GetEnumerator() { return states.ToList().GetEnumerator(); }
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
-		public int GetClipCount() { return states.Count; }
-		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s == null ? null : s.clip; }
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
@@ -168,34 +136,19 @@ namespace UnityEngine
 		public void RemoveClip(AnimationClip clip) { states.RemoveAll(s => s.clip == clip); }
 
 		public bool isPlaying { get { return states.Any(s => s.enabled); } }
-		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
-		public bool Play() { return clip != null && Play(clip.name); }
-		public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
-		public bool Play(string name, PlayMode mode)
+		/// <summary>Plays the clip from its start, stopping the others (all clips are on one layer here).</summary>
+		public bool Play(string name)
 		{
 			AnimationState s = this[name];
 			if (s == null) return false;
-			foreach (AnimationState o in states) if (o != s && (mode == PlayMode.StopAll || o.layer == s.layer)) { o.enabled = false; o.weight = 0f; }
+			foreach (AnimationState o in states) if (o != s) o.enabled = false;
 			if (!s.enabled) s.time = 0f;
 			s.enabled = true;
-			s.weight = 1f;
 			return true;
 		}
-		public void CrossFade(string name) { Play(name); }
 		public void CrossFade(string name, float fadeLength) { Play(name); }
-		public void CrossFade(string name, float fadeLength, PlayMode mode) { Play(name, mode); }
-		public void Blend(string name, float targetWeight = 1f, float fadeLength = 0.3f)
-		{
-			AnimationState s = this[name];
-			if (s == null) return;
-			s.enabled = true;
-			s.weight = targetWeight;
-		}
-		public AnimationState PlayQueued(string name) { Play(name); return this[name]; }
-		public AnimationState CrossFadeQueued(string name, float fadeLength = 0.3f) { return PlayQueued(name); }
 		public void Stop() { foreach (AnimationState s in states) { s.enabled = false; s.time = 0f; } }
 		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } }
-		public void Sample() { }
 
 		void Update()
 		{
@@ -242,33 +195,16 @@ namespace UnityEngine
 			float dt = b.time - a.time, t = (time - a.time) / dt, t2 = t * t, t3 = t2 * t;
 			return (2 * t3 - 3 * t2 + 1) * a.value + (t3 - 2 * t2 + t) * a.outTangent * dt + (-2 * t3 + 3 * t2) * b.value + (t3 - t2) * b.inTangent * dt;
 		}
-		public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
-		{
-			float s = (v1 - v0) / (t1 - t0);
-			return new AnimationCurve(new Keyframe(t0, v0, 0f, s), new Keyframe(t1, v1, s, 0f));
-		}
 	}
 
 	public class AudioClip : Object { public float length; }
 
-	public class AudioSource : Behaviour
-	{
-		public AudioClip clip;
-		public float volume = 1f, pitch = 1f, time;
-		public bool loop, mute, playOnAwake;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = clip != null; }
-		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
-		public void PlayOneShot(AudioClip c, float volumeScale = 1f) { }
-	}
 
 	public struct LayerMask
 	{
 		public int value;
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
 		public static int NameToLayer(string name) { return Array.IndexOf(names, name); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
 		public static implicit operator int(LayerMask m) { return m.value; }
 	}
 }

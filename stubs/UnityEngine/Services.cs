@@ -18,8 +18,6 @@ namespace UnityEngine
 		public static float time, deltaTime, unscaledDeltaTime, realtimeSinceStartup, unscaledTime;
 		public static float timeScale = 1f;
 		public static int frameCount;
-		public static float fixedDeltaTime = 0.02f;
-		public static float timeSinceLevelLoad { get { return time; } }
 		internal static void Advance(float dt)
 		{
 			frameCount++;
@@ -38,7 +36,6 @@ namespace UnityEngine
 		public int fingerId;
 		public Vector2 position, deltaPosition;
 		public TouchPhase phase;
-		public int tapCount;
 	}
 
 	public enum KeyCode
@@ -54,26 +51,18 @@ namespace UnityEngine
 	public static class Input
 	{
 		public static readonly List<Touch> touchList = new List<Touch>();
-		public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>();
-		public static readonly HashSet<int> mouseDown = new HashSet<int>(), mouseUp = new HashSet<int>(), mouseHeld = new HashSet<int>();
-		public static Vector3 mousePosition;
-		public static bool multiTouchEnabled = true;
+		public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+		public static readonly HashSet<int> mouseUp = new HashSet<int>();
 		public static int touchCount { get { return touchList.Count; } }
 		public static Touch[] touches { get { return touchList.ToArray(); } }
-		public static Touch GetTouch(int i) { return touchList[i]; }
 		public static bool GetKeyDown(KeyCode k) { return keysDown.Contains(k); }
 		public static bool GetKeyUp(KeyCode k) { return keysUp.Contains(k); }
-		public static bool GetKey(KeyCode k) { return keysHeld.Contains(k); }
-		public static bool GetMouseButtonDown(int b) { return mouseDown.Contains(b); }
 		public static bool GetMouseButtonUp(int b) { return mouseUp.Contains(b); }
-		public static bool GetMouseButton(int b) { return mouseHeld.Contains(b); }
-		public static bool anyKeyDown { get { return keysDown.Count > 0 || mouseDown.Count > 0; } }
 		internal static void EndFrame()
 		{
 			touchList.Clear();
 			keysDown.Clear();
 			keysUp.Clear();
-			mouseDown.Clear();
 			mouseUp.Clear();
 		}
 	}
@@ -86,13 +75,10 @@ namespace UnityEngine
 		public static void Log(object message, Object context) { Write("", message); }
 		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
 		public static void LogError(object message, Object context) { Write("Error: ", message); }
-		public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
 		public static void LogWarning(object message) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
-		public static void LogErrorFormat(string format, params object[] args) { Write("Error: ", string.Format(format, args)); }
 		public static void LogException(Exception e) { Write("Exception: ", e); }
 		public static void Break() { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
 	}
 
 	public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer, WindowsEditor }
@@ -104,23 +90,24 @@ namespace UnityEngine
 		public static string dataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH") ?? FindSrc();
 		/// <summary>The save folder (GAME_SAVE_DIR, default ./save).</summary>
 		public static string persistentDataPath = Path.GetFullPath(Environment.GetEnvironmentVariable("GAME_SAVE_DIR") ?? "save");
-		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 		/// <summary>GAME_NETWORK=off makes the network unreachable.</summary>
 		public static NetworkReachability internetReachability = Environment.GetEnvironmentVariable("GAME_NETWORK") == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 		public static int targetFrameRate = -1;
 		public static bool isPlaying = true, isEditor = false;
-		public static string version = "1.0";
 		public static bool quitRequested;
 		public static void Quit() { quitRequested = true; }
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 
 		static string FindSrc()
 		{
-			for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
 			{
-				string src = Path.Combine(d.FullName, "src");
-				if (File.Exists(Path.Combine(src, "Assembly-CSharp.csproj"))) return src;
+				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+				{
+					string src = Path.Combine(d.FullName, "src");
+					if (File.Exists(Path.Combine(src, "Assembly-CSharp.csproj"))) return src;
+				}
 			}
 			return Path.GetFullPath("src");
 		}
@@ -129,8 +116,6 @@ namespace UnityEngine
 	public static class Screen
 	{
 		public static int width = 640, height = 1136;
-		public static float dpi = 326f;
-		public static bool fullScreen = true;
 	}
 
 	public static class SystemInfo
@@ -144,8 +129,6 @@ namespace UnityEngine
 				return BitConverter.ToString(h).Replace("-", "").ToLowerInvariant();
 			}
 		}
-		public static string deviceModel = "Host";
-		public static string operatingSystem = Environment.OSVersion.ToString();
 	}
 
 	public static class AudioListener
@@ -179,12 +162,9 @@ namespace UnityEngine
 		}
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void SetInt(string key, int v) { Set(key, (long)v); }
-		public static void SetFloat(string key, float v) { Set(key, (double)v); }
 		public static void SetString(string key, string v) { Set(key, v); }
 		public static int GetInt(string key, int def = 0) { object v; return Values.TryGetValue(key, out v) && (v is long || v is double) ? Convert.ToInt32(v) : def; }
-		public static float GetFloat(string key, float def = 0f) { object v; return Values.TryGetValue(key, out v) && (v is long || v is double) ? Convert.ToSingle(v) : def; }
 		public static string GetString(string key, string def = "") { object v; return Values.TryGetValue(key, out v) && v is string ? (string)v : def; }
 	}
 
