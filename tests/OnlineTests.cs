@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -44,21 +43,13 @@ public class OnlineTests : IDisposable
 	/// <summary>A new player registered; the first start only takes the week of the last medal check from the server.</summary>
 	static void Registered()
 	{
-		Assert.True(Host.FramesUntil(() => PlayerPrefs.GetInt("NetRegister") == 1 && Me.WeekString != "", 1500), Dump());
+		Assert.True(Host.FramesUntil(() => PlayerPrefs.GetInt("NetRegister") == 1 && Me.WeekString != "", 1500));
 	}
 
 	/// <summary>The medal check of this week done.</summary>
 	static void Ready()
 	{
-		Assert.True(Host.FramesUntil(() => Me.WeekString == Week, 1500), Dump());
-	}
-
-	static string Dump()
-	{
-		var l = (System.Collections.IList)typeof(TopRunManager).GetField("requestDataForWWW", BindingFlags.NonPublic|BindingFlags.Instance).GetValue(TopRunManager.Instance);
-		string r = "w=" + Me.WeekString + " reg=" + PlayerPrefs.GetInt("NetRegister") + " t=" + Time.realtimeSinceStartup + "\n";
-		foreach (TopRunManager.RequestData d in l) r += d.command + " waiting=" + d.waiting + " co=" + (d.coroutine != null) + " time=" + d.time + "\n";
-		return r;
+		Assert.True(Host.FramesUntil(() => Me.WeekString == Week, 1500));
 	}
 
 	string Ask(string path, string uid, params string[] pairs)
@@ -83,10 +74,9 @@ public class OnlineTests : IDisposable
 		Start();
 		Registered();
 		Assert.Contains("\"nick\":\"" + Me.playerName + "\"", Ask("getname", MyUid));
+		// Past the tutorial track's end, so the hit is a death.
 		Host.Run("send MainMenuUI TapEndlessStartOnClick");
-		Host.Frames(300);
-		// As at the tutorial track's end, so the next hit is a death.
-		GameDataInfo.Instance.tutorialCompleted = true;
+		Host.Frames(1800);
 		Host.Run("hit train_front");
 		int meters = GameStats.Instance.meters;
 		Assert.True(meters > 0);
@@ -137,10 +127,11 @@ public class OnlineTests : IDisposable
 		Start(false);
 		Ready();
 		Assert.Equal(1, Me.hasGoldMedal);
+		Assert.True(Host.FramesUntil(() => Ask("getname", MyUid).Contains("\"g\":1")));
+		// The week is recorded, so the next start asks for no list.
 		Start(false);
-		Host.Frames(120);
+		Assert.Null(TopRunManager.Instance.FindRequesetData(IvyCloud.RequestCommand.PullList));
 		Assert.Equal(1, Me.hasGoldMedal);
-		Assert.Contains("\"g\":1", Ask("getname", MyUid));
 	}
 
 	[Fact]
@@ -177,7 +168,7 @@ public class OnlineTests : IDisposable
 		lost.Stop();
 		Point(server);
 		Host.Find("RankScreen").GetComponent<RankScreen>().Show();
-		Assert.True(Host.FramesUntil(() => Host.Show().Contains("MyRankCell(Clone)/Rank: \"1\"")), Host.Show() + SlideIn);
+		Assert.True(Host.FramesUntil(() => Host.Show().Contains("MyRankCell(Clone)/Rank: \"1\"")));
 		Assert.True(Host.FramesUntil(() => SlideIn == "Get Successed.", 1200));
 	}
 
@@ -203,7 +194,7 @@ public class OnlineTests : IDisposable
 		reply = null;
 		TopRunManager.Instance.PushScore("Highscore", 50, string.Empty, string.Empty, Week, string.Empty, s => reply = s);
 		Assert.True(Host.FramesUntil(() => reply != null));
-		Assert.True(reply.Contains("\"status\":2"), reply);
+		Assert.Contains("\"status\":2", reply);
 		Assert.False(PlayerPrefs.HasKey("Week"));
 		Assert.Equal(70, GameDataInfo.Instance.weeklyHighestScore);
 	}
