@@ -203,7 +203,7 @@ public static partial class Scene
 		GameObject buyButton = Button(notEnough.transform, "Buy");
 		buyButton.AddComponent<UIButtonChangeScreen>();
 		Set(notEnough, "buy", buyButton);
-		Button(notEnough.transform, "Cancel");
+		UIEventListener.Get(Button(notEnough.transform, "Cancel")).onClick = go => notEnough.OnCancelClicked();
 
 		// ---- free reward, tasks ----
 		// FreeRewardManager is no component: the popup's buttons call it as their NGUI buttons would.

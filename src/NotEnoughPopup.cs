@@ -10,12 +10,14 @@ public class NotEnoughPopup : UIBaseScreen
     PopupData _popupData;
 
     /// <summary>
-    /// Clears the data so the next Show reads fresh popup data from InAppManager.
+    /// Clears the data so the next Show reads fresh popup data from InAppManager, and lets a
+    /// SaveMe offer waiting on this popup go on.
     /// </summary>
     public override void Hide()
     {
         base.Hide();
         _popupData = null;
+        SaveMeManager.IS_PURCHASE_RUNNING_INGAME = false;
     }
 
     public void OnBuyClicked(GameObject go)

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// A revive button of the SaveMe popup: pays keys, or plays a reward video when watchVideo is set.
-/// With too few keys, 10 keys (bill 5) are bought first; Game.PayResult then revives or ends the run.
+/// With too few keys, the not-enough popup offers a key for a video; the offer waits until it closes.
 /// </summary>
 public class SaveMeButton : MonoBehaviour
 {
@@ -29,7 +29,7 @@ public class SaveMeButton : MonoBehaviour
 		else
 		{
 			SaveMeManager.IS_PURCHASE_MADE_FROM_INGAME = true;
-			RiseSdk.Instance.Pay(5);
+			PurchaseHandler.Instance.PurchaseKeysIfNeeded(SaveMeManager.KeyPrice);
 		}
 	}
 

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The SaveMe popup offered at death in an endless run: revive for keys or a reward video, or
 /// decline. Declining, or letting waitSeconds pass, ends the run through SkipRevive. The wait
-/// stops while a purchase or video runs.
+/// stops while a video runs or the not-enough popup is open.
 /// </summary>
 public class SaveMeManager : UIBaseScreen
 {

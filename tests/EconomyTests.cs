@@ -144,51 +144,24 @@ public class EconomyTests
 	public void PaymentsAndRewardAdsGrantThroughSdkEvents()
 	{
 		Play.Start();
-		RiseSdk.Instance.Pay(5);
+		RiseSdkListener.RaisePayment(RiseSdk.PaymentResult.SUCCESS, 5);
+		Assert.Equal(10, Data.amountOfKeys);
+
+		RiseSdk.Instance.ShowRewardAd(1);
 		Host.Frames(2);
-		Assert.Equal(0, Data.amountOfKeys);
-		try
-		{
-			RiseSdk.TestPaymentResult = RiseSdk.PaymentResult.SUCCESS;
-			RiseSdk.Instance.Pay(5);
-			Host.Frames(2);
-			Assert.Equal(10, Data.amountOfKeys);
-		}
-		finally
-		{
-			RiseSdk.TestPaymentResult = RiseSdk.PaymentResult.FAILED;
-		}
-
-		try
-		{
-			RiseSdk.TestRewardAvailable = true;
-			RiseSdk.Instance.ShowRewardAd(1);
-			Host.Frames(2);
-			Assert.True(Shown("FreeRewardPopup"));
-			Run("tap FreeRewardPopup/Get");
-			Assert.Equal(12, Data.amountOfKeys);
-
-			RiseSdk.Instance.ShowRewardAd(5);
-			Host.Frames(2);
-			Assert.True(Shown("FreeRewardPopup"));
-			Assert.False(Host.Find("MainMenuUI").GetComponent<MainScreen>().FreeRewardBtn.activeSelf);
-			Run("tap FreeRewardPopup/Close");
-			Assert.False(Shown("FreeRewardPopup"));
-			Assert.Equal(0, Data.amountOfCoins);
-		}
-		finally
-		{
-			RiseSdk.TestRewardAvailable = false;
-		}
-		Run("send MainMenuUI FreeRewardOnClick");
+		Assert.True(Shown("FreeRewardPopup"));
+		Run("tap FreeRewardPopup/Get");
 		Assert.Equal(12, Data.amountOfKeys);
 
-		PurchaseHandler.Instance.PurchaseUpgrade(PropType.sliverChest, () => { }, () => { });
-		Host.Frames(1);
-		Assert.Contains("NotEnoughPopup/Title: \"Not Enough coins\"", Host.Show());
-		Run("tap NotEnoughPopup/Buy");
-		Assert.False(Shown("NotEnoughPopup"));
-		Assert.Equal("ChestScreen", UIScreenController.Instance.GetTopScreenName());
+		RiseSdk.Instance.ShowRewardAd(5);
+		Host.Frames(2);
+		Assert.True(Shown("FreeRewardPopup"));
+		Assert.False(Host.Find("MainMenuUI").GetComponent<MainScreen>().FreeRewardBtn.activeSelf);
+		Run("tap FreeRewardPopup/Close");
+		Assert.False(Shown("FreeRewardPopup"));
+		Assert.Equal(0, Data.amountOfCoins);
+		Run("send MainMenuUI FreeRewardOnClick");
+		Assert.Equal(12, Data.amountOfKeys);
 	}
 
 	[Fact]

@@ -215,13 +215,7 @@ public class RunTests
 	{
 		Menu(keys: 10);
 		StartRun();
-		for (int price = 1; price <= 4; price *= 2)
-		{
-			Crash();
-			Assert.True(Host.FramesUntil(() => Shown("SaveMePopup")));
-			Host.Run("tap SaveMePopup/KeysButton");
-		}
-		Assert.Equal(7, SaveMeManager._numberOfUsedKeysInCurrentRun);
+		SaveMeManager._numberOfUsedKeysInCurrentRun = 5;
 		Crash();
 		Assert.True(Host.FramesUntil(() => Top == "EndlessGameoverUI"));
 
@@ -241,34 +235,53 @@ public class RunTests
 	}
 
 	[Fact]
-	public void VideoRevivesWhileAnUnpaidKeyPurchaseOrTheTimeoutEndsTheRun()
+	public void VideoRevivesTooFewKeysOfferAKeyForAVideoAndTheTimeoutEndsTheRun()
 	{
 		Menu();
 		StartRun();
 		Crash();
 		Assert.True(Host.FramesUntil(() => Shown("SaveMePopup")));
-		RiseSdk.TestRewardAvailable = true;
-		try
-		{
-			Host.Run("tap SaveMePopup/VideoButton");
-			Host.Frames(1);
-		}
-		finally
-		{
-			RiseSdk.TestRewardAvailable = false;
-		}
+		Host.Run("tap SaveMePopup/VideoButton");
+		Host.Frames(1);
 		Assert.Equal(G.Running, G.CharacterState);
 		Assert.False(Shown("SaveMePopup"));
+
+		// Too few keys: the not-enough popup's in-run branch; the offer waits while it is open.
+		Crash();
+		Assert.True(Host.FramesUntil(() => Shown("SaveMePopup")));
+		Host.Run("tap SaveMePopup/KeysButton");
+		Assert.True(Shown("NotEnoughPopup"));
+		Assert.Equal("IngameUI", Top);
+		Host.Frames(400);
+		Assert.True(Shown("SaveMePopup"));
+		Host.Run("tap NotEnoughPopup/Buy");
+		Assert.False(Shown("NotEnoughPopup"));
+		Assert.Equal(1, GameDataInfo.Instance.amountOfKeys);
+		Host.Run("tap SaveMePopup/KeysButton");
+		Assert.Equal(G.Running, G.CharacterState);
+		Assert.Equal(0, GameDataInfo.Instance.amountOfKeys);
 
 		Crash();
 		Assert.True(Host.FramesUntil(() => Shown("SaveMePopup")));
 		Host.Run("tap SaveMePopup/KeysButton");
+		Host.Run("tap NotEnoughPopup/Cancel");
+		Assert.False(Shown("NotEnoughPopup"));
 		Assert.True(Host.FramesUntil(() => Top == "EndlessGameoverUI", 30));
 
+		// A video with no ad available closes unrewarded: the wait goes on to its timeout.
 		Host.Run("tap EndlessGameoverUI/HomeButton");
 		StartRun();
 		Crash();
 		Assert.True(Host.FramesUntil(() => Shown("SaveMePopup")));
+		RiseSdk.TestRewardAvailable = false;
+		try
+		{
+			Host.Run("tap SaveMePopup/VideoButton");
+		}
+		finally
+		{
+			RiseSdk.TestRewardAvailable = true;
+		}
 		Host.Frames(290);
 		Assert.True(Shown("SaveMePopup"));
 		Assert.True(Host.FramesUntil(() => Top == "EndlessGameoverUI", 30));

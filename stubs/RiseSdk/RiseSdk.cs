@@ -1,7 +1,8 @@
 // Stand-in for RiseSdk (the publisher's ads, billing and analytics SDK): a plain local stand-in.
-// Analytics and ad calls are logged; settings come from environment variables; billing answers
-// unpaid and reward ads answer "closed without reward" unless a test sets otherwise. Answers come
-// on a later frame through RiseSdkListener's events, as the SDK's native callbacks do.
+// Analytics and ad calls are logged; settings come from environment variables; reward ads play to
+// their end unless a test makes none available. Its billing (Pay) is left out: nothing calls it, so
+// no purchase is ever paid. Answers come on a later frame through RiseSdkListener's events, as the
+// SDK's native callbacks do.
 using System;
 using UnityEngine;
 
@@ -21,10 +22,8 @@ public class RiseSdk
 		FAILED,
 	}
 
-	/// <summary>What Pay answers; only tests change it.</summary>
-	public static PaymentResult TestPaymentResult = PaymentResult.FAILED;
 	/// <summary>Whether a rewarded ad plays to its end; only tests change it.</summary>
-	public static bool TestRewardAvailable = false;
+	public static bool TestRewardAvailable = true;
 
 	private static RiseSdk _instance;
 
@@ -74,18 +73,10 @@ public class RiseSdk
 		}
 	}
 
-	/// <summary>Answers through RiseSdkListener.OnPaymentEvent with TestPaymentResult (a failure unless a test set it).</summary>
-	public void Pay(int billId)
-	{
-		Debug.Log("RiseSdk: Pay " + billId);
-		PaymentResult result = TestPaymentResult;
-		RiseSdkListener.Post(() => RiseSdkListener.RaisePayment(result, billId));
-	}
-
-	/// <summary>The ad closes without reward unless a test made one available: then it finishes and rewards before it closes.</summary>
+	/// <summary>The ad plays to its end, rewards and closes; with none available (a test's call) it only closes.</summary>
 	public void ShowRewardAd(int rewardId)
 	{
-		Debug.Log("RiseSdk: ShowRewardAd " + rewardId + (TestRewardAvailable ? "" : ": no ad available"));
+		Debug.Log("RiseSdk: ShowRewardAd " + rewardId + (TestRewardAvailable ? ": shown to its end, rewarded" : ": no ad available"));
 		bool rewarded = TestRewardAvailable;
 		RiseSdkListener.Post(() =>
 		{

@@ -30,7 +30,8 @@ public class RiseSdkListener : MonoBehaviour
 		}
 	}
 
-	internal static void RaisePayment(RiseSdk.PaymentResult result, int billId)
+	/// <summary>A payment's answer as the SDK's native side delivers it; with no Pay here, only tests raise it.</summary>
+	public static void RaisePayment(RiseSdk.PaymentResult result, int billId)
 	{
 		if (OnPaymentEvent != null)
 		{
