@@ -15,10 +15,11 @@ public class RaceTests
 		return UIScreenController.Instance.GetTopScreenName();
 	}
 
-	/// <summary>A new start of the game with the tutorial done (its character screen prompt seen), the ghost files copied and an empty Parse server.</summary>
+	/// <summary>A new start of the game with the tutorial done (its character screen prompt seen), the ghost files copied and an empty Parse server (a file of the test's own).</summary>
 	static string Start()
 	{
 		string save = Play.Start();
+		System.Environment.SetEnvironmentVariable("GAME_PARSE_FILE", Path.Combine(save, "parse.json"));
 		ParseStore.Reset();
 		GameDataInfo.Instance.tutorialCompleted = true;
 		GameDataInfo.Instance.hasShownPlayerMenuPopup = true;
@@ -101,9 +102,11 @@ public class RaceTests
 		Seed("Ana", 33000);
 		Seed("Bo", 38000);
 
-		// As after a reinstall on the device: no session, the same UID.
+		// As a new start on the device: no session, the same UID, and the server holds what its file kept.
+		string file = System.Environment.GetEnvironmentVariable("GAME_PARSE_FILE"), kept = File.ReadAllText(file);
+		ParseStore.Reset();
+		File.WriteAllText(file, kept);
 		typeof(ParseController).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-		typeof(ParseUser).GetProperty("CurrentUser").SetValue(null, null);
 		StartRace();
 		Assert.Equal(name, ParseController.Instance.User.Username);
 		Assert.Equal("Ana", RaceManager.Instance.Character1.data.playerName);

@@ -1,5 +1,5 @@
-// Stand-in for the Parse client SDK (the game's race-record backend): ParseObject, kept in an
-// in-memory store shared by the process instead of a server. Only the calls the game makes.
+// Stand-in for the Parse client SDK (the game's race-record backend): ParseObject, kept in the
+// store's data file instead of on a server. Only the calls the game makes.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -18,23 +18,18 @@ namespace Parse
 			this.className = className;
 		}
 
-		public string ClassName
+		internal string ClassName
 		{
 			get { return className; }
 		}
 
 		/// <summary>Given by the store on the first save.</summary>
-		public string ObjectId { get; internal set; }
+		internal string ObjectId { get; set; }
 
 		public object this[string key]
 		{
 			get { return data[key]; }
 			set { data[key] = value; }
-		}
-
-		public bool ContainsKey(string key)
-		{
-			return data.ContainsKey(key);
 		}
 
 		/// <summary>The value converted to T, as numbers read back from a server come as long or double.</summary>

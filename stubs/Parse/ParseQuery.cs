@@ -1,5 +1,5 @@
 // Stand-in for the Parse client SDK (the game's race-record backend): ParseQuery, run against the
-// in-memory store. Queries are immutable: each constraint returns a new query, as in Parse.
+// store's data file. Queries are immutable: each constraint returns a new query, as in Parse.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,26 +1,67 @@
-// Stand-in for the Parse client SDK (the game's race-record backend): the in-memory store that
-// replaces the server, shared by the whole process. Rows keep their insertion order.
+// Stand-in for the Parse client SDK (the game's race-record backend): the store that replaces the
+// server, kept in one data file (GAME_PARSE_FILE, default ./parse.json) shared by every start on the
+// machine: each call reads the file, each change writes it back. Rows keep their insertion order.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Parse
 {
 	public static class ParseStore
 	{
 		static readonly object sync = new object();
-		static readonly Dictionary<string, List<Dictionary<string, object>>> classes = new Dictionary<string, List<Dictionary<string, object>>>();
-		static int lastId;
+		static Dictionary<string, List<Dictionary<string, object>>> classes;
 
-		/// <summary>Empties the store and logs the current user out (for tests).</summary>
+		static string FilePath
+		{
+			get { return Path.GetFullPath(Environment.GetEnvironmentVariable("GAME_PARSE_FILE") ?? "parse.json"); }
+		}
+
+		/// <summary>Empties the store (deletes its file) and logs the current user out (for tests).</summary>
 		public static void Reset()
 		{
 			lock (sync)
 			{
-				classes.Clear();
+				File.Delete(FilePath);
 				ParseUser.CurrentUser = null;
 			}
+		}
+
+		/// <summary>Reads the file anew, so rows that other starts wrote are seen; pointers come back as unfetched objects.</summary>
+		static void Read()
+		{
+			classes = new Dictionary<string, List<Dictionary<string, object>>>();
+			if (!File.Exists(FilePath)) return;
+			foreach (JProperty c in JObject.Parse(File.ReadAllText(FilePath)).Properties())
+			{
+				classes[c.Name] = c.Value.Select(row => ((JObject)row).Properties().ToDictionary(f => f.Name, f => FromJson(f.Value))).ToList();
+			}
+		}
+
+		static void Write()
+		{
+			File.WriteAllText(FilePath, JsonConvert.SerializeObject(classes.ToDictionary(c => c.Key, c => c.Value.Select(row => row.ToDictionary(f => f.Key, f => ToJson(f.Value)))), Formatting.Indented));
+		}
+
+		/// <summary>A pointer is written as Parse's REST API writes one.</summary>
+		static object ToJson(object value)
+		{
+			ParseObject pointer = value as ParseObject;
+			if (pointer != null) return new Dictionary<string, object> { { "__type", "Pointer" }, { "className", pointer.ClassName }, { "objectId", pointer.ObjectId } };
+			return value is IList ? ((IList)value).Cast<object>().Select(ToJson).ToList() : value;
+		}
+
+		static object FromJson(JToken token)
+		{
+			if (token.Type == JTokenType.Array) return token.Select(FromJson).ToList();
+			if (token.Type != JTokenType.Object) return ((JValue)token).Value;
+			ParseObject pointer = ParseObject.Create((string)token["className"]);
+			pointer.ObjectId = (string)token["objectId"];
+			return pointer;
 		}
 
 		static List<Dictionary<string, object>> Rows(string className)
@@ -42,12 +83,13 @@ namespace Parse
 		{
 			lock (sync)
 			{
+				Read();
 				Dictionary<string, object> row = po.ObjectId == null ? null : Row(po.ClassName, po.ObjectId);
 				if (row == null)
 				{
 					if (po.ObjectId == null)
 					{
-						po.ObjectId = "obj" + (++lastId).ToString("D7");
+						po.ObjectId = "obj" + (classes.Values.Sum(rows => rows.Count) + 1).ToString("D7");
 					}
 					row = new Dictionary<string, object> { { "objectId", po.ObjectId } };
 					Rows(po.ClassName).Add(row);
@@ -56,6 +98,7 @@ namespace Parse
 				{
 					row[field.Key] = field.Value is IList ? new List<object>(((IList)field.Value).Cast<object>()) : field.Value;
 				}
+				Write();
 			}
 		}
 
@@ -64,6 +107,7 @@ namespace Parse
 		{
 			lock (sync)
 			{
+				Read();
 				return Rows(className).Where(match).Select(row => Load(ParseObject.Create(className), row)).ToList();
 			}
 		}
@@ -72,6 +116,7 @@ namespace Parse
 		{
 			lock (sync)
 			{
+				Read();
 				return Rows(className).Count(match);
 			}
 		}
@@ -85,6 +130,7 @@ namespace Parse
 		{
 			lock (sync)
 			{
+				Read();
 				Dictionary<string, object> row = Row(po.ClassName, po.ObjectId);
 				if (row == null)
 				{

@@ -1,5 +1,5 @@
 // Stand-in for the Parse client SDK (the game's race-record backend): ParseUser, accounts kept in
-// the in-memory store. Only the calls the game makes.
+// the store's data file. Only the calls the game makes.
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
