@@ -50,7 +50,10 @@ public static class Host
 				Frames(int.Parse(w[1]));
 				return "";
 			case "tap":
-				Find(Rest(w, 1)).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				// NGUI taps only an enabled collider (a chest popup's skip waits for the roll).
+				GameObject tapped = Find(Rest(w, 1));
+				Collider collider = tapped.GetComponent<Collider>();
+				if (collider == null || collider.enabled) tapped.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 				Frames(1);
 				return "";
 			case "send":
@@ -73,6 +76,10 @@ public static class Host
 				return "";
 			case "type":
 				GUI.typed[int.Parse(w[1])] = w.Length > 2 ? w[2] : "";
+				Frames(1);
+				return "";
+			case "pick":
+				GUI.picked[0] = int.Parse(w[1]);
 				Frames(1);
 				return "";
 			case "show":
@@ -149,7 +156,7 @@ public static class Host
 		UISprite sprite = t.GetComponent<UISprite>();
 		if (label != null && label.enabled) sb.AppendLine(path + ": \"" + label.text + "\"");
 		else if (sprite != null && sprite.enabled) sb.AppendLine(path + ": [" + sprite.spriteName + "]");
-		else if (t.GetComponent<Collider>() != null) sb.AppendLine(path + ": (button)");
+		else if (t.GetComponent<Collider>() != null && t.GetComponent<Collider>().enabled) sb.AppendLine(path + ": (button)");
 		foreach (Transform child in t) Show(child, path + "/", sb);
 	}
 }

@@ -24,8 +24,8 @@ public static partial class Scene
 		Coinbox(cs);
 		Set(cs, "centerAnchor", Obj("CenterAnchor", t).transform);
 		Set(cs, "petNameLbl", Label(t, "PetName", ""));
-		Button(t, "LeftArrow");
-		Button(t, "RightArrow");
+		UIEventListener.Get(Button(t, "LeftArrow")).onClick = go => cs.OnLeftArrowClick();
+		UIEventListener.Get(Button(t, "RightArrow")).onClick = go => cs.OnRightArrowClick();
 
 		GameObject sb = Engine.AsPrefab(Button(null, "SelectButton"));
 		CharacterSelectButton select = sb.AddComponent<CharacterSelectButton>();
@@ -114,8 +114,12 @@ public static partial class Scene
 		Set(copper, "bgSpr", copperSpr);
 		Set(copper, "tr", Wobble(copperSpr));
 		Set(copper, "countDown", CountDown(copper.transform));
-		Set(copper, "viewBtn", Button(copper.transform, "ViewButton"));
-		Set(copper, "openBtn", Button(copper.transform, "OpenButton"));
+		GameObject view = Button(copper.transform, "ViewButton");
+		UIEventListener.Get(view).onClick = go => copper.OnFreeViewClick();
+		Set(copper, "viewBtn", view);
+		GameObject openCopper = Button(copper.transform, "OpenButton");
+		UIEventListener.Get(openCopper).onClick = go => copper.OnOpenButtonClick();
+		Set(copper, "openBtn", openCopper);
 		Set(chests, "copperHelp", copper);
 
 		SliverChestContainerHelp sliver = Obj("Sliver", t, typeof(SliverChestContainerHelp)).GetComponent<SliverChestContainerHelp>();
@@ -138,8 +142,11 @@ public static partial class Scene
 		Set(list, "scrollView", panel);
 		Set(list, "table", Obj("Table", list.transform, typeof(UITable)).GetComponent<UITable>());
 		list.transform.Find("Table").GetComponent<UITable>().sorted = true;
-		Set(list, "leftArrow", Button(list.transform, "LeftArrow"));
-		Set(list, "rightArrow", Button(list.transform, "RightArrow"));
+		GameObject left = Button(list.transform, "LeftArrow"), right = Button(list.transform, "RightArrow");
+		UIEventListener.Get(left).onClick = go => list.OnLeftClick();
+		UIEventListener.Get(right).onClick = go => list.OnRightClick();
+		Set(list, "leftArrow", left);
+		Set(list, "rightArrow", right);
 		Set(list, "strength", 8f);
 		GameObject slot = Prefab("ChestCell", typeof(ChestCell), typeof(BoxCollider));
 		ChestCell chestCell = slot.GetComponent<ChestCell>();
@@ -158,12 +165,16 @@ public static partial class Scene
 
 		GoldChestHelp gold = Obj("Gold", t, typeof(GoldChestHelp)).GetComponent<GoldChestHelp>();
 		Sprite(gold.transform, "Chest", "chest_gold");
-		Set(gold, "price", Label(Button(gold.transform, "BuyButton").transform, "Price", ""));
+		GameObject goldBuy = Button(gold.transform, "BuyButton");
+		UIEventListener.Get(goldBuy).onClick = go => gold.OnBuyButtonClick();
+		Set(gold, "price", Label(goldBuy.transform, "Price", ""));
 		Set(chests, "goldHelp", gold);
 
 		// ---- chest popup ----
 		ChestPopup popup = Screen("ChestPopup", typeof(ChestPopup)).GetComponent<ChestPopup>();
-		Set(popup, "skipCollider", Button(popup.transform, "Skip").GetComponent<BoxCollider>());
+		GameObject skip = Button(popup.transform, "Skip");
+		UIEventListener.Get(skip).onClick = go => popup.TapToEnd();
+		Set(popup, "skipCollider", skip.GetComponent<BoxCollider>());
 		foreach (string chest in new[] { "goldChest", "sliverChest", "copperChest" })
 		{
 			GameObject model = Prefab(chest);
@@ -193,8 +204,8 @@ public static partial class Scene
 			Set(days[i], "todayMark", Sprite(d, "Today", "mark_today").gameObject);
 		}
 		Set(daily, "helps", days);
-		Button(daily.transform, "ReceiveButton");
-		Button(daily.transform, "Close");
+		UIEventListener.Get(Button(daily.transform, "ReceiveButton")).onClick = go => daily.OnReceiceClick();
+		UIEventListener.Get(Button(daily.transform, "Close")).onClick = go => UIScreenController.Instance.ClosePopup("DailyRewardsPopup");
 
 		// ---- not enough ----
 		NotEnoughPopup notEnough = Screen("NotEnoughPopup", typeof(NotEnoughPopup)).GetComponent<NotEnoughPopup>();
@@ -203,17 +214,22 @@ public static partial class Scene
 		GameObject buyButton = Button(notEnough.transform, "Buy");
 		buyButton.AddComponent<UIButtonChangeScreen>();
 		Set(notEnough, "buy", buyButton);
-		Button(notEnough.transform, "Cancel");
+		UIEventListener.Get(Button(notEnough.transform, "Cancel")).onClick = go => notEnough.OnCancelClicked();
 
 		// ---- free reward, tasks ----
 		// FreeRewardManager is no component: the popup's buttons call it as their NGUI buttons would.
-		Transform free = Screen("FreeRewardPopup").transform;
+		FreeRewardPopup freePopup = Screen("FreeRewardPopup", typeof(FreeRewardPopup)).GetComponent<FreeRewardPopup>();
+		Transform free = freePopup.transform;
 		Label(free, "Title", "Free Reward");
+		Set(freePopup, "iconSpr", Sprite(free, "Icon", ""));
+		Set(freePopup, "amountLabel", Label(free, "Amount", ""));
 		UIEventListener.Get(Button(free, "Get")).onClick = go => FreeRewardManager.Instance.OnGetClick();
-		UIEventListener.Get(Button(free, "Close")).onClick = go => FreeRewardManager.Instance.OnCloseClick();
+		GameObject freeClose = Button(free, "Close");
+		UIEventListener.Get(freeClose).onClick = go => FreeRewardManager.Instance.OnCloseClick();
+		Set(freePopup, "closeBtn", freeClose);
 
 		Transform task = Screen("Task_Popup").transform;
 		Label(task, "Title", "Task complete!");
-		Button(task, "Close");
+		UIEventListener.Get(Button(task, "Close")).onClick = go => UIScreenController.Instance.ClosePopup("Task_Popup");
 	}
 }

@@ -15,7 +15,7 @@ public static partial class Scene
 		Transform ingame = uiRoot.Find("IngameUI");
 		RaceHud hud = Obj("RaceHud", ingame, typeof(RaceHud)).GetComponent<RaceHud>();
 		GameObject bar = Obj("RaceProgress", hud.transform, typeof(RacePorgress));
-		Button(bar.transform, "QuitRaceButton");
+		UIEventListener.Get(Button(bar.transform, "QuitRaceButton")).onClick = go => hud.Cancel();
 		RacePorgress progress = bar.GetComponent<RacePorgress>();
 		UISprite bg = Sprite(bar.transform, "Bar", "race_bar");
 		bg.width = 400;

@@ -46,7 +46,7 @@ public class EconomyTests
 		Assert.Contains("CharacterScreen/PetName: \"Cat\"", Host.Show());
 		Assert.Contains("SelectButton(Clone)/Select/Label: \"Selected\"", Host.Show());
 
-		string show = Run("send CharacterScreen OnRightArrowClick");
+		string show = Run("tap RightArrow");
 		Assert.Contains("PetName: \"Tiger\"", show);
 		Assert.Contains("SelectButton(Clone)/Buy/Amount: \"1000\"", show);
 		Assert.Contains("Attributes/Mask", show);
@@ -70,10 +70,10 @@ public class EconomyTests
 		Assert.Equal(600, Data.amountOfCoins);
 		Assert.Contains("BuyHelmet/Amount: \"5\"", show);
 
-		Run("send CharacterScreen OnLeftArrowClick");
+		Run("tap LeftArrow");
 		Run("tap SelectButton(Clone)");
 		Assert.Equal((int)Characters.CharacterType.cat, Data.currentCharacter);
-		show = Run("send CharacterScreen OnLeftArrowClick");
+		show = Run("tap LeftArrow");
 		Assert.Contains("PetName: \"Fox\"", show);
 		show = Run("tap Themes/Theme1");
 		Assert.Contains("Locked/Description: \"Collect 20 fragments from chests\"", show);
@@ -88,12 +88,12 @@ public class EconomyTests
 		OpenScreen("ChestScreen");
 		Assert.Contains("Gold/BuyButton/Price: \"20\"", Host.Show());
 
-		Run("send Copper OnOpenButtonClick");
+		Run("tap Copper/OpenButton");
 		Assert.True(Shown("ChestPopup"));
 		Assert.True(Data.CopperWaitingTime.Ticks > 0);
 		Assert.Contains("Copper/CountDown/Time: \"00:29:5", Run("send ChestPopup TapToEnd"));
 
-		Run("send Gold OnBuyButtonClick");
+		Run("tap Gold/BuyButton");
 		Assert.True(Shown("ChestPopup"));
 		Assert.Equal(Chest.Type.Gold, ChestScreenManager.chestTypeOfOpened);
 		Run("send ChestPopup TapToEnd");
@@ -115,8 +115,9 @@ public class EconomyTests
 		Assert.Equal(keys - 10, Data.amountOfKeys);
 		Assert.Equal(2, Data.SliverChestContainerCount);
 		Assert.Contains("Table/002/Unlock/BuyButton", show);
-		show = Run("send ChestList OnRightClick");
+		show = Run("tap ChestList/RightArrow");
 		Assert.Contains("ChestList/LeftArrow", show);
+		Assert.DoesNotContain("ChestList/LeftArrow", Run("tap ChestList/LeftArrow"));
 	}
 
 	[Fact]
@@ -124,7 +125,9 @@ public class EconomyTests
 	{
 		Play.Start();
 		OpenScreen("ChestScreen");
-		Run("send Copper OnOpenButtonClick");
+		Run("tap Copper/OpenButton");
+		Run("tap Skip");
+		Assert.True(Shown("ChestPopup"));
 		Host.Frames(240);
 		string show = Host.Show();
 		Assert.InRange(Data.amountOfCoins, 100, 300);
@@ -134,7 +137,7 @@ public class EconomyTests
 		Assert.Contains("TapToEnd(Clone)/Label: \"Tap To Continue\"", show);
 		Assert.Contains("ChestScreen/Coins: \"" + Data.amountOfCoins + "\"", show);
 
-		show = Run("send ChestPopup TapToEnd");
+		show = Run("tap Skip");
 		Assert.False(Shown("ChestPopup"));
 		Assert.DoesNotContain("Lable(Clone)", show);
 		Assert.Equal(0, UIModelController.Instance.CelebrationPopupAnchor.transform.childCount);
@@ -172,9 +175,13 @@ public class EconomyTests
 			Host.Frames(2);
 			Assert.True(Shown("FreeRewardPopup"));
 			Assert.False(Host.Find("MainMenuUI").GetComponent<MainScreen>().FreeRewardBtn.activeSelf);
-			Run("tap FreeRewardPopup/Close");
+			string show = Host.Show();
+			Assert.Contains("FreeRewardPopup/Icon: [icon_coin]", show);
+			Assert.Contains("FreeRewardPopup/Amount: \"300\"", show);
+			Assert.DoesNotContain("FreeRewardPopup/Close", show);
+			Run("tap FreeRewardPopup/Get");
 			Assert.False(Shown("FreeRewardPopup"));
-			Assert.Equal(0, Data.amountOfCoins);
+			Assert.Equal(300, Data.amountOfCoins);
 		}
 		finally
 		{
@@ -197,13 +204,13 @@ public class EconomyTests
 		Play.Start();
 		Assert.True(Shown("DailyRewardsPopup"));
 		Assert.Contains("Day1/Today", Host.Show());
-		string show = Run("send DailyRewardsPopup OnReceiceClick");
+		string show = Run("tap ReceiveButton");
 		Assert.Equal(200, Data.amountOfCoins);
 		Assert.Contains("Day1/Received", show);
 		Assert.DoesNotContain("Today", show);
-		Run("send DailyRewardsPopup OnReceiceClick");
+		Run("tap ReceiveButton");
 		Assert.Equal(200, Data.amountOfCoins);
-		Run("send \"UI Root\" ClosePopup DailyRewardsPopup");
+		Run("tap DailyRewardsPopup/Close");
 		Assert.False(Shown("DailyRewardsPopup"));
 
 		Engine.Quit();
@@ -230,6 +237,10 @@ public class EconomyTests
 		Assert.Equal(1500, Data.amountOfCoins);
 		Assert.Equal(30, Data.amountOfKeys);
 		Assert.Equal(7, Data.GetAttributeTokenAmount(AttributeType.CM));
+		Assert.Equal(2, Data.GetTiersOfCurrentCharacter(Characters.CharacterType.cat, AttributeType.DC));
+		Run("pick 1");
+		Run("type 8 3");
+		Assert.Equal(3, Data.GetTiersOfCurrentCharacter(Characters.CharacterType.tiger, AttributeType.DC));
 		Assert.Equal(2, Data.GetTiersOfCurrentCharacter(Characters.CharacterType.cat, AttributeType.DC));
 
 		foreach (string dir in new[] { "up", "down", "left", "right" }) Run("swipe " + dir);
@@ -321,10 +332,12 @@ public class EconomyTests
 		Run("send \"UI Root\" GoBack");
 		OpenScreen("ChestScreen");
 		Assert.Contains("Copper/ViewButton", Host.Show());
+		Run("tap Copper/ViewButton");
+		Assert.True(Data.CoppeFreeViewWaitingTime.TotalMinutes > 29);
 		Pass("copperOpenTime", TimeSpan.FromHours(5));
 		Assert.False(Data.CanOpenCopperChestWithFreeView());
 		Run("send \"UI Root\" GoBack");
-		Assert.Contains("ChestStatus/Free", Host.Show());
+		Assert.Contains("ChestStatus/Opened/Free", Host.Show());
 		OpenScreen("ChestScreen");
 		Assert.Contains("Copper/OpenButton", Host.Show());
 
@@ -334,11 +347,12 @@ public class EconomyTests
 		Assert.False(Data.CanSliverOpenNow());
 		Host.Frames(2);
 		Assert.Contains("ChestStatus/Counting/Time: \"02:29:5", Host.Show());
+		Assert.DoesNotContain("chest_free", Host.Show());
 		Pass("sliverStartTime", TimeSpan.FromHours(3));
 		Host.Frames(2);
 		Assert.True(Data.CanSliverOpenNow());
 		Assert.Contains("ChestStatus/Opened", Host.Show());
-		Assert.DoesNotContain("ChestStatus/Free", Host.Show());
+		Assert.DoesNotContain("ChestStatus/Opened/Free", Host.Show());
 	}
 
 	[Fact]
@@ -348,7 +362,7 @@ public class EconomyTests
 		Data.amountOfCoins = 400;
 		Data.amountOfKeys = 9;
 		OpenScreen("ChestScreen");
-		Run("send Gold OnBuyButtonClick");
+		Run("tap Gold/BuyButton");
 		Run("tap ChestList/Table/001");
 		Run("tap Sliver/OpenButton");
 		Assert.Equal(9, Data.amountOfKeys);
@@ -358,7 +372,7 @@ public class EconomyTests
 		Assert.False(Shown("ChestPopup"));
 		Assert.True(Shown("NotEnoughPopup"));
 
-		Run("send NotEnoughPopup OnCancelClicked");
+		Run("tap Cancel");
 		Assert.False(Shown("NotEnoughPopup"));
 		PurchaseHandler.Instance.PurchaseCharacter(Characters.CharacterType.panda, 0);
 		Assert.False(Data.IsCharacterTypeUnlock(Characters.CharacterType.panda));

@@ -146,7 +146,7 @@ public class RaceTests
 		Assert.DoesNotContain(g1.playerName, new[] { "Ana", "Bo" });
 
 		Host.Run("frames 120");
-		Host.Run("send RaceHud Cancel");
+		Host.Run("tap QuitRaceButton");
 		Host.Frames(120);
 		Assert.True(RaceManager.Instance.Character1 == null);
 		Assert.False(Game.Instance.IsInGame.Value);

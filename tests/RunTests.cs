@@ -30,7 +30,7 @@ public class RunTests
 		int seed = 0;
 		while (new System.Random(seed).NextDouble() < 0.3 != offer) seed++;
 		UnityEngine.Random.InitState(seed);
-		Host.Run("send MainMenuUI TapEndlessStartOnClick");
+		Host.Run("tap PlayButton");
 		if (!offer) Assert.True(Host.FramesUntil(() => G.CharacterState == G.Running));
 	}
 
@@ -91,7 +91,10 @@ public class RunTests
 		StartRun(true);
 		Assert.Equal("MainMenuUI", Top);
 		Assert.True(Shown("FreeRewardPopup"));
-		Host.Run("tap FreeRewardPopup/Get");
+		string offer = Host.Show();
+		Assert.Matches("FreeRewardPopup/Icon: \\[(helmet|scorebooster)\\]", offer);
+		Assert.Contains("FreeRewardPopup/Amount: \"1\"", offer);
+		Host.Run("tap FreeRewardPopup/Close");
 		Assert.Equal("IngameUI", Top);
 		Assert.True(Host.FramesUntil(() => G.CharacterState == G.Running));
 	}
