@@ -276,43 +276,17 @@ public class LeaderboardServer
 	}
 
 	/// <summary>
-	/// The posted fields, url-encoded (what WWWForm sends) or multipart, plus any query string fields.
+	/// The posted fields, url-encoded (what WWWForm sends).
 	/// </summary>
 	static Dictionary<string, string> ReadForm(HttpListenerRequest request)
 	{
 		Dictionary<string, string> form = new Dictionary<string, string>();
 		string body = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
-		string type = request.ContentType ?? "";
-		int b = type.IndexOf("boundary=");
-		if (b >= 0)
-		{
-			// Each part names its field (quoted or not) in Content-Disposition; the value follows a blank line and ends before a line break.
-			string boundary = "--" + type.Substring(b + 9).Split(';')[0].Trim('"');
-			foreach (string part in body.Split(boundary))
-			{
-				int n = part.IndexOf("name=");
-				int v = part.IndexOf("\r\n\r\n");
-				if (n >= 0 && v >= 0)
-				{
-					string name = part.Substring(n + 5, part.IndexOf("\r\n", n) - n - 5).Split(';')[0].Trim('"');
-					form[name] = part.Substring(v + 4, part.Length - v - 6);
-				}
-			}
-		}
-		else
-		{
-			AddPairs(form, body);
-		}
-		AddPairs(form, request.Url.Query.TrimStart('?'));
-		return form;
-	}
-
-	static void AddPairs(Dictionary<string, string> form, string text)
-	{
-		foreach (string pair in text.Split('&', StringSplitOptions.RemoveEmptyEntries))
+		foreach (string pair in body.Split('&', StringSplitOptions.RemoveEmptyEntries))
 		{
 			int eq = pair.IndexOf('=');
 			form[WebUtility.UrlDecode(eq < 0 ? pair : pair.Substring(0, eq))] = eq < 0 ? "" : WebUtility.UrlDecode(pair.Substring(eq + 1));
 		}
+		return form;
 	}
 }

@@ -62,7 +62,7 @@ namespace MiniJSONs
 			}
 		}
 
-		/// <summary>Writes dictionaries, lists, strings, bools, numbers and null as JSON; any other value as its ToString() string, as MiniJSON does.</summary>
+		/// <summary>Writes dictionaries, lists, strings, bools, integers and null as JSON; any other value as its ToString() string.</summary>
 		public static string Serialize(object obj)
 		{
 			using (MemoryStream stream = new MemoryStream())
@@ -81,7 +81,7 @@ namespace MiniJSONs
 			{
 				writer.WriteNullValue();
 			}
-			else if (value is string || value is char)
+			else if (value is string)
 			{
 				writer.WriteStringValue(value.ToString());
 			}
@@ -108,19 +108,7 @@ namespace MiniJSONs
 				}
 				writer.WriteEndArray();
 			}
-			else if (value is float)
-			{
-				writer.WriteNumberValue((float)value);
-			}
-			else if (value is double || value is decimal)
-			{
-				writer.WriteNumberValue(Convert.ToDouble(value));
-			}
-			else if (value is ulong)
-			{
-				writer.WriteNumberValue((ulong)value);
-			}
-			else if (value is int || value is uint || value is long || value is sbyte || value is byte || value is short || value is ushort)
+			else if (value is int || value is long)
 			{
 				writer.WriteNumberValue(Convert.ToInt64(value));
 			}

@@ -6,14 +6,9 @@ public class UIRoot : MonoBehaviour
 	/// <summary>The screen's height in UI units.</summary>
 	public int manualHeight = 720;
 
-	public int activeHeight
-	{
-		get { return manualHeight; }
-	}
-
 	/// <summary>UI units per screen pixel.</summary>
 	public float pixelSizeAdjustment
 	{
-		get { return (float)activeHeight / Screen.height; }
+		get { return (float)manualHeight / Screen.height; }
 	}
 }

@@ -6,13 +6,11 @@ public class UITable : MonoBehaviour
 {
 	/// <summary>Cells per row; 0 puts every child in one row.</summary>
 	public int columns = 0;
-	public Vector2 padding = Vector2.zero;
 	/// <summary>Orders the children by name instead of by sibling index.</summary>
 	public bool sorted = false;
 
 	/// <summary>
-	/// Each column is as wide as its widest cell and each row as tall as its tallest, plus padding on
-	/// both sides; a child's widget bounds are placed at its cell's top-left corner, going right then down.
+	/// Each column is as wide as its widest cell and each row as tall as its tallest; a child's widget bounds are placed at its cell's top-left corner, going right then down.
 	/// </summary>
 	public void Reposition()
 	{
@@ -35,12 +33,12 @@ public class UITable : MonoBehaviour
 		{
 			int col = i % perRow;
 			Transform t = children[i];
-			t.localPosition = new Vector3(xOffset + padding.x - min[i].x, -yOffset - padding.y - max[i].y, t.localPosition.z);
-			xOffset += colWidth[col] + padding.x * 2f;
+			t.localPosition = new Vector3(xOffset - min[i].x, -yOffset - max[i].y, t.localPosition.z);
+			xOffset += colWidth[col];
 			if (col == perRow - 1)
 			{
 				xOffset = 0f;
-				yOffset += rowHeight[i / perRow] + padding.y * 2f;
+				yOffset += rowHeight[i / perRow];
 			}
 		}
 	}

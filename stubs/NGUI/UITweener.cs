@@ -6,7 +6,6 @@ public abstract class UITweener : MonoBehaviour
 	public enum Style
 	{
 		Once,
-		Loop,
 		PingPong,
 	}
 
@@ -38,11 +37,7 @@ public abstract class UITweener : MonoBehaviour
 	void Update()
 	{
 		mFactor += mAmountPerDelta * Time.deltaTime;
-		if (style == Style.Loop)
-		{
-			if (mFactor > 1f) mFactor -= Mathf.Floor(mFactor);
-		}
-		else if (style == Style.PingPong)
+		if (style == Style.PingPong)
 		{
 			if (mFactor > 1f)
 			{

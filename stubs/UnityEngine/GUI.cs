@@ -15,7 +15,6 @@ namespace UnityEngine
 		internal static void BeginFrame() { field = grid = 0; }
 
 		public static void Label(Rect position, string text) { }
-		public static bool Button(Rect position, string text) { return false; }
 		public static string TextField(Rect position, string text)
 		{
 			string t;

@@ -15,14 +15,12 @@ namespace UnityEngine
 	{
 		readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-		public void AddField(string fieldName, int value) { AddField(fieldName, value.ToString()); }
-		public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; } }
 		public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value ?? "")))); } }
 	}
 
 	public class WWW : IDisposable
 	{
-		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+		static readonly HttpClient client = new HttpClient { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
 		readonly Task task;
 		byte[] result;
 		string failure;
@@ -91,10 +89,7 @@ namespace UnityEngine
 	{
 		public readonly string className;
 		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
-		public void Call(string method, params object[] args) { Debug.Log("No Java VM: " + className + "." + method + " not called"); }
 		public void CallStatic(string method, params object[] args) { Debug.Log("No Java VM: " + className + "." + method + " not called"); }
-		public T CallStatic<T>(string method, params object[] args) { CallStatic(method, args); return default(T); }
-		public T GetStatic<T>(string field) { return default(T); }
 		public void Dispose() { }
 	}
 

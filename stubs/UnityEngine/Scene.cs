@@ -9,15 +9,14 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f, depth;
-		public bool orthographic;
+		public float fieldOfView = 60f;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 		/// <summary>The first enabled camera tagged MainCamera.</summary>
 		public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera"); } }
 
 		Vector2 HalfSize(float depth)
 		{
-			float h = orthographic ? orthographicSize : depth * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			float h = depth * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 			return new Vector2(h * aspect, h);
 		}
 		public Vector3 WorldToScreenPoint(Vector3 p)
@@ -37,7 +36,6 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public Bounds bounds { get { MeshFilter f = GetComponent<MeshFilter>(); return new Bounds(transform.position + (f != null && f.sharedMesh != null ? f.sharedMesh.bounds.center : Vector3.zero), f != null && f.sharedMesh != null ? f.sharedMesh.bounds.size : Vector3.zero); } }
 	}
 	public class MeshRenderer : Renderer { }
 
@@ -57,51 +55,38 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
 	}
 
 	public class Collider : Component
 	{
-		public bool enabled = true, isTrigger;
-		public Bounds bounds { get { return new Bounds(transform.position, Vector3.one); } }
+		public bool enabled = true;
 	}
 	public class BoxCollider : Collider
 	{
-		public Vector3 center, size = Vector3.one;
+		public Vector3 size = Vector3.one;
 	}
-
-	[Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
 	/// <summary>Moves its transform; the ground is the plane y = 0.</summary>
 	public class CharacterController : Collider
 	{
-		public float height = 2f, radius = 0.5f, stepOffset = 0.3f, slopeLimit = 45f;
-		public Vector3 center, velocity;
 		public bool isGrounded;
-		public CollisionFlags Move(Vector3 motion)
+		public void Move(Vector3 motion)
 		{
 			Vector3 p = transform.position + motion;
 			isGrounded = p.y <= 0f;
 			if (isGrounded) p.y = 0f;
-			velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
 			transform.position = p;
-			return isGrounded ? CollisionFlags.Below : CollisionFlags.None;
 		}
 	}
 
 	public class Rigidbody : Component
 	{
-		public bool isKinematic, useGravity = true;
-		public Vector3 velocity;
+		public bool isKinematic;
 	}
-
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
 	public class AnimationClip : Object
 	{
-		public float length = 1f, frameRate = 30f;
-		public WrapMode wrapMode;
-		public AnimationClip() { }
+		public float length = 1f;
 		public AnimationClip(string name, float length) { this.name = name; this.length = length; }
 	}
 
@@ -111,15 +96,13 @@ namespace UnityEngine
 		public string name;
 		public bool enabled;
 		public float time, speed = 1f;
-		public WrapMode wrapMode;
 		public float length { get { return clip.length; } }
 	}
 
-	/// <summary>Plays clips over time: a state's time advances with its speed, a non-looping one stops at its end.</summary>
+	/// <summary>Plays clips over time: a state's time advances with its speed, and it stops at its clip's end.</summary>
 	public class Animation : Behaviour, IEnumerable<AnimationState>
 	{
 		public AnimationClip clip;
-		public WrapMode wrapMode;
 		public List<AnimationState> states = new List<AnimationState>();
 
 		public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
@@ -129,13 +112,12 @@ namespace UnityEngine
 		public void AddClip(AnimationClip clip, string newName)
 		{
 			RemoveClip(newName);
-			states.Add(new AnimationState { clip = clip, name = newName, wrapMode = clip.wrapMode == WrapMode.Default ? wrapMode : clip.wrapMode });
+			states.Add(new AnimationState { clip = clip, name = newName });
 			if (this.clip == null) this.clip = clip;
 		}
 		public void RemoveClip(string name) { states.RemoveAll(s => s.name == name); }
 		public void RemoveClip(AnimationClip clip) { states.RemoveAll(s => s.clip == clip); }
 
-		public bool isPlaying { get { return states.Any(s => s.enabled); } }
 		/// <summary>Plays the clip from its start, stopping the others (all clips are on one layer here).</summary>
 		public bool Play(string name)
 		{
@@ -147,35 +129,27 @@ namespace UnityEngine
 			return true;
 		}
 		public void CrossFade(string name, float fadeLength) { Play(name); }
-		public void Stop() { foreach (AnimationState s in states) { s.enabled = false; s.time = 0f; } }
-		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } }
 
 		void Update()
 		{
 			foreach (AnimationState s in states.Where(s => s.enabled))
 			{
 				s.time += Time.deltaTime * s.speed;
-				WrapMode mode = s.wrapMode;
-				if (mode == WrapMode.Loop || mode == WrapMode.PingPong) continue;
-				if (s.time >= s.length && mode != WrapMode.ClampForever) { s.enabled = false; s.time = 0f; }
+				if (s.time >= s.length) { s.enabled = false; s.time = 0f; }
 			}
 		}
 	}
 
 	public struct Keyframe
 	{
-		public float time, value, inTangent, outTangent;
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0f; }
-		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+		public float time, value;
+		public Keyframe(float time, float value) { this.time = time; this.value = value; }
 	}
 
 	[Serializable]
 	public class AnimationCurve
 	{
 		public Keyframe[] keys = new Keyframe[0];
-		public WrapMode preWrapMode, postWrapMode;
-		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-		public int length { get { return keys.Length; } }
 		public int AddKey(float time, float value)
 		{
 			List<Keyframe> list = keys.ToList();
@@ -183,7 +157,7 @@ namespace UnityEngine
 			keys = list.OrderBy(k => k.time).ToArray();
 			return Array.FindIndex(keys, k => k.time == time);
 		}
-		/// <summary>Hermite interpolation between the keys around the time, clamped at the ends.</summary>
+		/// <summary>Eases between the keys around the time (flat tangents), clamped at the ends.</summary>
 		public float Evaluate(float time)
 		{
 			if (keys.Length == 0) return 0f;
@@ -192,19 +166,10 @@ namespace UnityEngine
 			int i = 1;
 			while (keys[i].time < time) i++;
 			Keyframe a = keys[i - 1], b = keys[i];
-			float dt = b.time - a.time, t = (time - a.time) / dt, t2 = t * t, t3 = t2 * t;
-			return (2 * t3 - 3 * t2 + 1) * a.value + (t3 - 2 * t2 + t) * a.outTangent * dt + (-2 * t3 + 3 * t2) * b.value + (t3 - t2) * b.inTangent * dt;
+			float t = (time - a.time) / (b.time - a.time);
+			return a.value + (b.value - a.value) * t * t * (3 - 2 * t);
 		}
 	}
 
-	public class AudioClip : Object { public float length; }
-
-
-	public struct LayerMask
-	{
-		public int value;
-		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-		public static int NameToLayer(string name) { return Array.IndexOf(names, name); }
-		public static implicit operator int(LayerMask m) { return m.value; }
-	}
+	public class AudioClip : Object { }
 }

@@ -15,36 +15,29 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		public static float time, deltaTime, unscaledDeltaTime, realtimeSinceStartup, unscaledTime;
+		public static float time, deltaTime, realtimeSinceStartup;
 		public static float timeScale = 1f;
 		public static int frameCount;
 		internal static void Advance(float dt)
 		{
 			frameCount++;
-			unscaledDeltaTime = dt;
-			unscaledTime += dt;
 			realtimeSinceStartup += dt;
 			deltaTime = dt * timeScale;
 			time += deltaTime;
 		}
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended, Canceled }
 
 	public struct Touch
 	{
-		public int fingerId;
-		public Vector2 position, deltaPosition;
+		public Vector2 position;
 		public TouchPhase phase;
 	}
 
 	public enum KeyCode
 	{
-		None, Backspace, Tab, Return, Escape, Space, Home, End,
-		UpArrow, DownArrow, LeftArrow, RightArrow,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9
+		None, Escape, Space, Home, UpArrow, DownArrow, LeftArrow, RightArrow, D, M, N, Q, X, F12
 	}
 
 	/// <summary>Input state that the host sets before a frame; one-frame states clear after it.</summary>
@@ -81,8 +74,8 @@ namespace UnityEngine
 		public static void Break() { }
 	}
 
-	public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer, WindowsEditor }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum RuntimePlatform { LinuxPlayer, Android }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
@@ -94,10 +87,6 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability = Environment.GetEnvironmentVariable("GAME_NETWORK") == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 		public static int targetFrameRate = -1;
-		public static bool isPlaying = true, isEditor = false;
-		public static bool quitRequested;
-		public static void Quit() { quitRequested = true; }
-		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 
 		static string FindSrc()
 		{
@@ -134,7 +123,6 @@ namespace UnityEngine
 	public static class AudioListener
 	{
 		public static float volume = 1f;
-		public static bool pause;
 	}
 
 	public static class PlayerPrefs
@@ -173,21 +161,17 @@ namespace UnityEngine
 		readonly byte[] data;
 		public TextAsset(string name, byte[] data) { this.name = name; this.data = data; }
 		public string text { get { return Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
-		public byte[] bytes { get { return data; } }
 	}
 
 	public static class Resources
 	{
 		/// <summary>Loads a file under src/Resources by its path without extension.</summary>
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-		public static Object Load(string path) { return Load(path, typeof(TextAsset)); }
-		public static Object Load(string path, Type type)
+		public static T Load<T>(string path) where T : Object
 		{
-			if (type != typeof(TextAsset) && type != typeof(Object)) return null;
 			string dir = Path.GetDirectoryName(Path.Combine(Application.dataPath, "Resources", path));
 			if (!Directory.Exists(dir)) return null;
 			string file = Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault();
-			return file == null ? null : new TextAsset(Path.GetFileName(path), File.ReadAllBytes(file));
+			return file == null ? null : new TextAsset(Path.GetFileName(path), File.ReadAllBytes(file)) as T;
 		}
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
 	}
@@ -220,10 +204,8 @@ namespace UnityEngine
 			ObjectCreationHandling = ObjectCreationHandling.Replace,
 			NullValueHandling = NullValueHandling.Include
 		};
-		public static string ToJson(object obj) { return ToJson(obj, false); }
-		public static string ToJson(object obj, bool prettyPrint) { return obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings); }
+		public static string ToJson(object obj) { return obj == null ? "" : JsonConvert.SerializeObject(obj, settings); }
 		public static T FromJson<T>(string json) { return JsonConvert.DeserializeObject<T>(json, settings); }
-		public static object FromJson(string json, Type type) { return JsonConvert.DeserializeObject(json, type, settings); }
 		public static void FromJsonOverwrite(string json, object obj) { JsonConvert.PopulateObject(json, obj, settings); }
 	}
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
 		public Vector3 localScale = Vector3.one;
 
 		public Transform parent { get { return parentField; } set { SetParent(value, true); } }
-		public Transform root { get { return parentField == null ? this : parentField.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
@@ -24,7 +23,6 @@ namespace UnityEngine
 			parentField.children.Insert(Mathf.Clamp(index, 0, parentField.children.Count), this);
 		}
 
-		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			Vector3 pos = position;
@@ -68,12 +66,8 @@ namespace UnityEngine
 			get { return parentField == null ? localRotation : parentField.rotation * localRotation; }
 			set { localRotation = parentField == null ? value : Quaternion.Inverse(parentField.rotation) * value; }
 		}
-		public Vector3 lossyScale { get { return parentField == null ? localScale : Vector3.Scale(parentField.lossyScale, localScale); } }
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -86,17 +80,5 @@ namespace UnityEngine
 			Vector3 v = Quaternion.Inverse(localRotation) * (inParent - localPosition);
 			return new Vector3(v.x / localScale.x, v.y / localScale.y, v.z / localScale.z);
 		}
-		public void Translate(Vector3 d) { localPosition += localRotation * d; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-		public void LookAt(Vector3 target)
-		{
-			Vector3 d = (target - position).normalized;
-			float yaw = Mathf.Rad2Deg * (float)System.Math.Atan2(d.x, d.z);
-			float pitch = -Mathf.Rad2Deg * (float)System.Math.Asin(Mathf.Clamp(d.y, -1f, 1f));
-			rotation = Quaternion.Euler(pitch, yaw, 0f);
-		}
-		public void LookAt(Transform target) { LookAt(target.position); }
 	}
 }
