@@ -17,6 +17,7 @@ public class Game : MonoBehaviour
 	public BaseGameManager		gameManager;
 	EndlessManager				endlessManager;
 	RaceManager					raceManager;
+	TopRunManager				topRunManager;
 	
 	[HideInInspector]
 	public CharacterAttachmentCollection
@@ -125,8 +126,8 @@ public class Game : MonoBehaviour
 
 		DateManager.SetRankWeekString(0, false);
 		UpdateMedals.UpdateUserInfo();
-		TopRunManager topRun = TopRunManager.Instance;
-		this.endlessManager.OnGameOver += s => { if (s.meters > GameDataInfo.Instance.weeklyHighestScore) topRun.PushScore("Highscore", s.meters, string.Empty, string.Empty, DateManager.RankWeekString); };
+		this.topRunManager = TopRunManager.Instance;
+		this.endlessManager.OnGameOver += PushHighscore;
 		
 		this.awakeDone = true;
 
@@ -183,6 +184,14 @@ public class Game : MonoBehaviour
     public void OnFreeReward(RiseSdk.AdEventType b, int type)
     {
         OnFreeReward(b, type, "Default");
+    }
+
+    public void PushHighscore(GameStats gameStats)
+    {
+        if (gameStats.meters > GameDataInfo.Instance.weeklyHighestScore)
+        {
+            this.topRunManager.PushScore("Highscore", gameStats.meters, string.Empty, string.Empty, DateManager.RankWeekString);
+        }
     }
 
     public void PayResult(RiseSdk.PaymentResult result, int billId)

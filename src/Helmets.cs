@@ -1,7 +1,5 @@
-using UnityEngine;
-
 /// <summary>
-/// The helmet kinds, and the one the player has chosen.
+/// The helmet kinds. GlobalInit calls Load at boot; no code reads a chosen kind.
 /// </summary>
 public static class Helmets
 {
@@ -10,10 +8,7 @@ public static class Helmets
 		Default,
 	}
 
-	public static HelmType current;
-
 	public static void Load()
 	{
-		current = (HelmType)PlayerPrefs.GetInt("HelmType", (int)HelmType.Default);
 	}
 }

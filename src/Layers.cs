@@ -1,14 +1,7 @@
-using UnityEngine;
-
-/// <summary>The scene's layer numbers, looked up once at boot.</summary>
+/// <summary>The scene's layers; GlobalInit calls Init at boot, and no code reads a layer from here.</summary>
 public static class Layers
 {
-	public static int Default;
-	public static int UI;
-
 	public static void Init()
 	{
-		Default = LayerMask.NameToLayer("Default");
-		UI = LayerMask.NameToLayer("UI");
 	}
 }

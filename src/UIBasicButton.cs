@@ -1,14 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// A button acting on the message NGUI sends to the tapped GameObject that its trigger names.
+/// A button acting on the OnClick message NGUI sends to the tapped GameObject.
 /// </summary>
 public abstract class UIBasicButton : MonoBehaviour
 {
 	public enum Trigger
 	{
-		OnClick,
-		OnPress
+		OnClick
 	}
 
 	public Trigger trigger = Trigger.OnClick;
@@ -17,17 +16,6 @@ public abstract class UIBasicButton : MonoBehaviour
 
 	public void OnClick()
 	{
-		if (trigger == Trigger.OnClick)
-		{
-			OnActivate();
-		}
-	}
-
-	public void OnPress(bool isPressed)
-	{
-		if (isPressed && trigger == Trigger.OnPress)
-		{
-			OnActivate();
-		}
+		OnActivate();
 	}
 }

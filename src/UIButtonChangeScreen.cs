@@ -7,7 +7,6 @@ public class UIButtonChangeScreen : UIBasicButton
 	{
 		PushScreen,
 		SwitchScreen,
-		PushPopup,
 		GoBack
 	}
 
@@ -24,9 +23,6 @@ public class UIButtonChangeScreen : UIBasicButton
 			break;
 		case ScreenChangeType.SwitchScreen:
 			controller.SwitchScreen(ScreenNameToOpen);
-			break;
-		case ScreenChangeType.PushPopup:
-			controller.PushPopup(ScreenNameToOpen);
 			break;
 		case ScreenChangeType.GoBack:
 			controller.GoBack();
