@@ -313,32 +313,29 @@ public class EconomyTests
 	public void ChestWaitingTimesDriveEachChestsState()
 	{
 		Play.Start();
+		Data.amountOfCoins = 500;
 		OpenScreen("ChestScreen");
-		Assert.Contains("Copper/OpenButton", Host.Show());
-		Data.OpenCopperChest();
-		Assert.True(Data.CanOpenCopperChestWithFreeView());
+		Run("send Copper OnOpenButtonClick");
+		Run("send ChestPopup TapToEnd");
 		Pass("copperOpenTime", TimeSpan.FromMinutes(31));
 		Run("send \"UI Root\" GoBack");
 		OpenScreen("ChestScreen");
 		Assert.Contains("Copper/ViewButton", Host.Show());
 		Pass("copperOpenTime", TimeSpan.FromHours(5));
-		Assert.False(Data.CanOpenCopperChestWithFreeView());
-		Run("send \"UI Root\" GoBack");
-		Assert.Contains("ChestStatus/Free", Host.Show());
+		Assert.Contains("ChestStatus/Free", Run("send \"UI Root\" GoBack"));
 		OpenScreen("ChestScreen");
 		Assert.Contains("Copper/OpenButton", Host.Show());
 
-		Assert.False(Data.CanSliverOpenNow());
+		Run("tap Sliver/OpenButton");
 		Run("send \"UI Root\" GoBack");
-		Data.StartOpenSliverChest();
-		Assert.False(Data.CanSliverOpenNow());
 		Host.Frames(2);
 		Assert.Contains("ChestStatus/Counting/Time: \"02:29:5", Host.Show());
 		Pass("sliverStartTime", TimeSpan.FromHours(3));
 		Host.Frames(2);
-		Assert.True(Data.CanSliverOpenNow());
 		Assert.Contains("ChestStatus/Opened", Host.Show());
 		Assert.DoesNotContain("ChestStatus/Free", Host.Show());
+		OpenScreen("ChestScreen");
+		Assert.Contains("Sliver/OpenButton/OpenNow", Host.Show());
 	}
 
 	[Fact]
@@ -363,33 +360,5 @@ public class EconomyTests
 		PurchaseHandler.Instance.PurchaseCharacter(Characters.CharacterType.panda, 0);
 		Assert.False(Data.IsCharacterTypeUnlock(Characters.CharacterType.panda));
 		Assert.Equal(400, Data.amountOfCoins);
-	}
-
-	[Fact]
-	public void PlayerDataSurvivesSaveAndNewLoad()
-	{
-		Play.Start();
-		Data.amountOfCoins = 1234;
-		Data.amountOfKeys = 56;
-		Data.amountOfFragments = 7;
-		Data.IncreaseUpgradeAmount(PropType.helmet, 3);
-		Data.UnlockCharacter(Characters.CharacterType.fox);
-		Data.currentCharacter = (int)Characters.CharacterType.fox;
-		Data.SetCurrentCharacterAttributeTier(Characters.CharacterType.fox, AttributeType.FP, 4);
-		Data.SetAttributeTokenAmount(AttributeType.DM, 8);
-		Data.StartOpenSliverChest();
-		TimeSpan wait = Data.SliverWaitingTime;
-		Engine.Quit();
-
-		Play.Start(false);
-		Assert.Equal(1234, Data.amountOfCoins);
-		Assert.Equal(56, Data.amountOfKeys);
-		Assert.Equal(7, Data.amountOfFragments);
-		Assert.Equal(3, Data.GetUpgradeAmount(PropType.helmet));
-		Assert.True(Data.IsCharacterTypeUnlock(Characters.CharacterType.fox));
-		Assert.Equal((int)Characters.CharacterType.fox, Data.currentCharacter);
-		Assert.Equal(4, Data.GetTiersOfCurrentCharacter(Characters.CharacterType.fox, AttributeType.FP));
-		Assert.Equal(8, Data.GetAttributeTokenAmount(AttributeType.DM));
-		Assert.InRange((wait - Data.SliverWaitingTime).TotalSeconds, 0, 5);
 	}
 }

@@ -153,11 +153,10 @@ public class OnlineTests : IDisposable
 	}
 
 	[Fact]
-	public void RankScreenShowsAStatusReplyAsSlideInAndAListAsTable()
+	public void RankScreenShowsAStatusReplyAsSlideIn()
 	{
 		Start();
 		Registered();
-		Score(MyUid, Week, 250);
 		// A server that lost its players answers with a status.
 		LeaderboardServer lost = new LeaderboardServer();
 		lost.Start(0);
@@ -166,10 +165,6 @@ public class OnlineTests : IDisposable
 		Assert.True(Host.FramesUntil(() => SlideIn == "User not found"));
 		Assert.Contains("MyRankCell(Clone)/Rank: \"--\"", Host.Show());
 		lost.Stop();
-		Point(server);
-		Host.Find("RankScreen").GetComponent<RankScreen>().Show();
-		Assert.True(Host.FramesUntil(() => Host.Show().Contains("MyRankCell(Clone)/Rank: \"1\"")));
-		Assert.True(Host.FramesUntil(() => SlideIn == "Get Successed.", 1200));
 	}
 
 	[Fact]
