@@ -154,9 +154,10 @@ public static class Host
 		string path = prefix + t.name;
 		UILabel label = t.GetComponent<UILabel>();
 		UISprite sprite = t.GetComponent<UISprite>();
+		Collider collider = t.GetComponent<Collider>();
 		if (label != null && label.enabled) sb.AppendLine(path + ": \"" + label.text + "\"");
 		else if (sprite != null && sprite.enabled) sb.AppendLine(path + ": [" + sprite.spriteName + "]");
-		else if (t.GetComponent<Collider>() != null && t.GetComponent<Collider>().enabled) sb.AppendLine(path + ": (button)");
+		else if (collider != null && collider.enabled) sb.AppendLine(path + ": (button)");
 		foreach (Transform child in t) Show(child, path + "/", sb);
 	}
 }
