@@ -21,6 +21,7 @@ public class OnlineTests : IDisposable
 	{
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		Environment.SetEnvironmentVariable("LEADERBOARD_URL", null);
+		Environment.SetEnvironmentVariable("GAME_HOSTS", null);
 		server.Stop();
 	}
 
@@ -82,6 +83,15 @@ public class OnlineTests : IDisposable
 		Assert.True(meters > 0);
 		Assert.True(Host.FramesUntil(() => GameDataInfo.Instance.weeklyHighestScore == meters && !PlayerPrefs.HasKey("Week")));
 		Assert.StartsWith("[{\"r\":1,\"s\":" + meters + ",", Ask("mobile_sv", MyUid, "tag", "Highscore", "week", Week));
+	}
+
+	[Fact]
+	public void NewPlayerTakesTheCountryOfTheGeoIpServiceOnThisMachine()
+	{
+		Environment.SetEnvironmentVariable("GAME_HOSTS", "freegeoip.net=127.0.0.1:" + server.Port);
+		Start();
+		Registered();
+		Assert.True(Host.FramesUntil(() => Me.Country == "US" && Ask("getname", MyUid).Contains("\"c\":\"US\""), 1500));
 	}
 
 	[Fact]

@@ -1,6 +1,8 @@
 // Stand-in for the game's leaderboard server: answers the endpoints that IvyCloud posts to (/index/getname, commit_info, commit,
 // upname, mobile_sv, getRecordCount, gettime) from players and scores kept in memory, in the shapes that TopRunManager, RankScreen
 // and UpdateMedals parse.
+// GET /json/ and /json/<ip> stand in for the geo-IP service that IvyCloud.RequestCountryCode asks (no IP table is kept here):
+// the ip and the country in GEOIP_COUNTRY (default US).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -83,7 +85,9 @@ public class LeaderboardServer
 			HttpListenerResponse response = context.Response;
 			try
 			{
-				string reply = Handle(context.Request.Url.AbsolutePath, ReadForm(context.Request));
+				string path = context.Request.Url.AbsolutePath;
+				string reply = path.StartsWith("/json/") ? GeoIp(path.Substring("/json/".Length), context.Request.RemoteEndPoint.Address.ToString())
+					: Handle(path, ReadForm(context.Request));
 				response.StatusCode = reply == null ? 404 : 200;
 				byte[] bytes = Encoding.UTF8.GetBytes(reply ?? "not found");
 				response.ContentType = "text/plain; charset=utf-8";
@@ -97,6 +101,17 @@ public class LeaderboardServer
 			}
 			response.Close();
 		}
+	}
+
+	/// <summary>
+	/// The geo-IP answer for the ip asked for, or the caller's when none is.
+	/// </summary>
+	static string GeoIp(string ip, string caller)
+	{
+		JsonObject answer = new JsonObject();
+		answer["ip"] = ip == "" ? caller : ip;
+		answer["country_code"] = Environment.GetEnvironmentVariable("GEOIP_COUNTRY") ?? "US";
+		return answer.ToJsonString();
 	}
 
 	/// <summary>

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's WWW and WWWForm: real HTTP through HttpClient; file: and
 // jar:file:///<dataPath>!/assets/X (as an Android build packs src/StreamingAssets/X) read local files.
+// GAME_HOSTS (host=address:port, comma-separated) points a host that the code names at another address.
 // AndroidJavaClass: there is no Java VM here, so its calls do nothing.
 using System;
 using System.Collections.Generic;
@@ -45,6 +46,7 @@ namespace UnityEngine
 					result = File.ReadAllBytes(file);
 					return;
 				}
+				url = MapHost(url);
 				HttpResponseMessage res;
 				if (postData == null) res = await client.GetAsync(url);
 				else
@@ -61,6 +63,17 @@ namespace UnityEngine
 				failure = e is FileNotFoundException || e is DirectoryNotFoundException ? "404 Not Found" : e.GetBaseException().Message;
 				result = new byte[0];
 			}
+		}
+
+		static string MapHost(string url)
+		{
+			Uri uri = new Uri(url);
+			foreach (string pair in (Environment.GetEnvironmentVariable("GAME_HOSTS") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
+			{
+				string[] hostAddress = pair.Split('=');
+				if (hostAddress[0] == uri.Host) return uri.Scheme + "://" + hostAddress[1] + uri.PathAndQuery;
+			}
+			return url;
 		}
 
 		static string LocalPath(string url)
