@@ -217,7 +217,7 @@ public class IvyCloud
 
     public Coroutine RegisterUser(string name, Action<string> listener)
     {
-        string json = "{\"c\":\"" + "NOTSET" + "\", \"w\":\"" + "201745" + "\", \"g\":0, \"s\":0, \"b\":0, \"nick\":\"" + name + "\"}";
+        string json = "{\"c\":\"" + "NOTSET" + "\", \"w\":\"" + "201745" + "\", \"g\":0, \"s\":0, \"b\":0, \"nick\":" + MiniJSONs.Json.Serialize(name) + "}";
         return IvyHttpHelper.Instance.MakeRequest(GetUrl(RequestCommand.UpdateUserInfo), data =>
         {
             if (listener != null)

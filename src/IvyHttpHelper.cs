@@ -99,6 +99,7 @@ public class IvyHttpHelper : MonoBehaviour
                 data.callback(null);
             }
         }
+        www.Dispose();
     }
 
     IEnumerator GetRequest(string url, Dictionary<string, string> get, Action<string> callback)

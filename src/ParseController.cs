@@ -91,7 +91,7 @@ public class ParseController
         user = new ParseUser()
         {
             Username = username,
-            Password = "666"
+            Password = Password
         };
         user["UID"] = IvyCloud.Instance.UID;
         user["Country"] = GameDataInfo.Instance.TopRunData.Country;
@@ -102,7 +102,17 @@ public class ParseController
         try
         {
             waiting = true;
-            t = user.SignUpAsync(source.Token);
+            //用戶名重複了: the failure comes in the task, so the retry with a new name runs there
+            t = user.SignUpAsync(source.Token).ContinueWith(s =>
+            {
+                if (!s.IsFaulted)
+                {
+                    return s;
+                }
+                var again = new System.Random((int)DateTime.UtcNow.Ticks);
+                user.Username = "Player" + again.Next(10, 99) + again.Next(10, 99) + again.Next(10, 99);
+                return user.SignUpAsync();
+            }).Unwrap();
         }
         catch //用戶名重複了
         {
@@ -222,7 +232,8 @@ public class ParseController
         {
             hasInited = true;
 
-            var result = t.Result;
+            // A failed lookup counts as no account
+            var result = t.IsFaulted || t.IsCanceled ? new ParseUser[0] : t.Result;
             foreach (var u in result)
             {
                 if (user == null)
@@ -256,28 +267,32 @@ public class ParseController
         totalCount = -1;
         waiting = true;
         int sum = 0;
-        //一番はやく解決できる私の順位
+        //私の順位: the number of records faster than mine, -1 without a record of mine
         var q = ParseObject.GetQuery(rankTag).WhereEqualTo("user", user);
-        q.CountAsync().ContinueWith((t) =>
+        q.FirstAsync().ContinueWith(r => r.IsFaulted || r.IsCanceled ? Task.FromResult(-1) : GetCountLessThan(rankTag, "time", r.Result.Get<int>("time"))).Unwrap().ContinueWith((t) =>
         {
-            sum++;
-            if (sum == 2)
+            if (!t.IsFaulted && !t.IsCanceled)
+            {
+                myranking = t.Result;
+            }
+            if (Interlocked.Increment(ref sum) == 2)
             {
                 waiting = false;
             }
-            myranking = t.Result;
         });
 
         //時間があるか、つまりオブジェクト数
         q = ParseObject.GetQuery(rankTag).WhereExists("time");
         q.CountAsync().ContinueWith((t) =>
         {
-            sum++;
-            if (sum == 2)
+            if (!t.IsFaulted && !t.IsCanceled)
+            {
+                totalCount = t.Result;
+            }
+            if (Interlocked.Increment(ref sum) == 2)
             {
                 waiting = false;
             }
-            totalCount = t.Result;
         });
     }
 
@@ -294,27 +309,29 @@ public class ParseController
             return false;
         }
 
-        if (myranking == 0)
+        //記録なし
+        if (myranking < 0)
         {
             myranking = 100;
         }
 
         var pos1 = myranking - range;//ひとつまえの奴
-        //0番目はあたし
-        if (pos1 <= 0)
+        //0番目はあたし: none before me, so the one after the next
+        if (pos1 < 0)
         {
-            pos1 = 1;
+            pos1 = myranking + range + 1;
         }
         var pos2 = myranking + range;//ひとつあとの奴
         if (pos2 >= totalCount)
         {
-            pos2 = totalCount - 1;
+            //最後はあたし: none after me, so the one before the previous
+            pos2 = myranking < totalCount ? myranking - range - 1 : totalCount - 1;
         }
         //Skip方法でPOの数を判断します
         waiting = true;
         int sum = 0;
         po1 = po2 = null;
-        var q = ParseObject.GetQuery(rankTag).WhereExists("time").Skip(pos1).Limit(1);
+        var q = ParseObject.GetQuery(rankTag).WhereExists("time").OrderBy("time").Skip(pos1).Limit(1);
         q.FirstAsync().ContinueWith((t) =>
         {
             if (t.IsFaulted || t.IsCanceled)
@@ -328,12 +345,12 @@ public class ParseController
                     po1 = t.Result;
                 }
             }
-            if (++sum == 2)
+            if (Interlocked.Increment(ref sum) == 2)
             {
                 waiting = false;
             }
         });
-        q = ParseObject.GetQuery(rankTag).WhereExists("time").Skip(pos2).Limit(1);
+        q = ParseObject.GetQuery(rankTag).WhereExists("time").OrderBy("time").Skip(pos2).Limit(1);
         q.FirstAsync().ContinueWith((t) =>
         {
             if (t.IsFaulted || t.IsCanceled)
@@ -347,7 +364,7 @@ public class ParseController
                     po2 = t.Result;
                 }
             }
-            if (++sum == 2)
+            if (Interlocked.Increment(ref sum) == 2)
             {
                 waiting = false;
             }
@@ -432,6 +449,23 @@ public class ParseController
         }
     }
 
+    /// <summary>
+    /// This player's own password, made at random on first use and kept in the save
+    /// </summary>
+    private static string Password
+    {
+        get
+        {
+            if (!PlayerPrefs.HasKey("ParsePassword"))
+            {
+                byte[] bytes = new byte[24];
+                System.Security.Cryptography.RandomNumberGenerator.Create().GetBytes(bytes);
+                PlayerPrefs.SetString("ParsePassword", Convert.ToBase64String(bytes));
+            }
+            return PlayerPrefs.GetString("ParsePassword");
+        }
+    }
+
     public IEnumerator SignOrLoggin()
     {
         if (!hasInited)
@@ -448,7 +482,7 @@ public class ParseController
         }
         else//登録された場合
         {
-            LoggingIn(user.Username, "666");
+            LoggingIn(user.Username, Password);
         }
     }
 }

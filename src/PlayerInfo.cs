@@ -16,8 +16,8 @@ public class PlayerInfo {
     }
 
     /// <summary>
-    /// Fields are joined by commas in this order, and PopulateFromString reads them back by
-    /// position.
+    /// Fields are joined by commas in this order. The name may hold commas, so PopulateFromString
+    /// reads the other three back from the end.
     /// </summary>
     public override string ToString(){
         StringBuilder sb = new StringBuilder(); 
@@ -33,10 +33,10 @@ public class PlayerInfo {
         // With fewer than four parts the object is left unchanged; a non-numeric rank or score
         // makes int.Parse throw.
         if (array.Length > 3) {
-            playerName = array [0];
-            rank = int.Parse(array [1]);
-            highestScore = int.Parse(array [2]);
-            coutryCode = array [3];
+            playerName = string.Join(",", array, 0, array.Length - 3);
+            rank = int.Parse(array [array.Length - 3]);
+            highestScore = int.Parse(array [array.Length - 2]);
+            coutryCode = array [array.Length - 1];
         }
     }
 }

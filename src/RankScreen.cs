@@ -181,6 +181,7 @@ public class RankScreen : UIBaseScreen
 			
 		}
 
+		cancleShow = false;
 		highScore.FillTable();
 		
 		medal.UpdateUI(GameDataInfo.Instance.TopRunData.hasGoldMedal, GameDataInfo.Instance.TopRunData.hasSliverMedal, GameDataInfo.Instance.TopRunData.hasBronzeMedal);

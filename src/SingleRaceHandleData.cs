@@ -93,11 +93,14 @@ public class SingleRaceHandleData
 
         ParseUser user = po.Get<ParseUser>("user");
         // playerName and coutryCode are set only inside this continuation, after
-        // GetFromParseObject has returned. The callback runs after they are set and receives the
-        // fetch task.
+        // GetFromParseObject has returned, and only when the fetch succeeds. The callback runs
+        // after that either way and receives the fetch task.
         user.FetchIfNeededAsync().ContinueWith(t => {
-            coutryCode = user.Get<string>("Country");
-            playerName = user.Username;
+            if (!t.IsFaulted && !t.IsCanceled)
+            {
+                coutryCode = user.Get<string>("Country");
+                playerName = user.Username;
+            }
             if(callback != null)
                 callback(t);
         });

@@ -247,7 +247,7 @@ public class TopRunManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Repeated calls reuse the existing GetUserName entry and only refresh its clock.
+    /// Repeated calls reuse the existing GetUserName entry and refresh its clock and coroutine.
     /// </summary>
     public void RequestCloudName(Action<string> listener = null) {
         if (Application.internetReachability == NetworkReachability.NotReachable) {
@@ -455,7 +455,7 @@ public class TopRunManager : MonoBehaviour {
 					return;
 				}
 				if (d1.ContainsKey ("c")) {
-					if ("NOTSET".Contains((string)d1 ["c"])){
+					if ("NOTSET".Equals((string)d1 ["c"])){
 						RequestCountryCode ();
 					}
 				}
@@ -474,7 +474,7 @@ public class TopRunManager : MonoBehaviour {
 			requestDataForWWW.Add (data);
 			isActive = true;
 		} else if (data.command == IvyCloud.RequestCommand.GetServerTime || data.command == IvyCloud.RequestCommand.GetUserName) {
-			data.time = RealTimeTracker.time;
+			data.Restart(coroutine , RealTimeTracker.time);
 			return data;
 		} else {
 			if (data.coroutine != null) {

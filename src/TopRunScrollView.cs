@@ -51,6 +51,7 @@ public class TopRunScrollView : MonoBehaviour
 			_cacheCells = new List<RankCell>(1);
 			_cacheCells.Add (this.InstantCell<MyRankCell> (myRankPrefab , myRankParent));
 			_cacheCells [0].SetData (null);
+			CancelInvoke ("UpdateTimeLabel");
 			timeLbl.text = "--:--:-- LEFT";
 			return;
 		}

@@ -87,7 +87,15 @@ public class RaceTests
 	public void ParseRegistersSavesLoadsGhostAndPicksTwoOpponents()
 	{
 		Start();
+		FieldInfo instance = typeof(ParseController).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic);
+		instance.SetValue(null, null);
 		ParseController parse = ParseController.Instance;
+		// The network drops: the account lookup fails, and the sign-in ends unregistered instead of waiting for ever.
+		Application.internetReachability = NetworkReachability.NotReachable;
+		Game.Instance.StartCoroutine(parse.SignOrLoggin());
+		Assert.True(Host.FramesUntil(() => parse.User != null && !parse.IsInWaiting()));
+		Assert.False(parse.HasRegister);
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		Game.Instance.StartCoroutine(parse.SignOrLoggin());
 		Assert.True(Host.FramesUntil(() => parse.HasRegister && !parse.IsInWaiting()));
 		string name = parse.User.Username;
@@ -99,22 +107,33 @@ public class RaceTests
 		bool saved = false;
 		mine.SetToParseObject(Record.Instance.RankTag, t => saved = true);
 		Assert.True(Host.FramesUntil(() => saved));
+		// The opponents are the records just before and after mine by time, not by when they were saved.
 		Seed("Ana", 33000);
+		Seed("Cy", 34000);
 		Seed("Bo", 38000);
 
 		// As a new start on the device: no session, the same UID, and the server holds what its file kept.
 		string file = System.Environment.GetEnvironmentVariable("GAME_PARSE_FILE"), kept = File.ReadAllText(file);
 		ParseStore.Reset();
 		File.WriteAllText(file, kept);
-		typeof(ParseController).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		instance.SetValue(null, null);
 		StartRace();
 		Assert.Equal(name, ParseController.Instance.User.Username);
-		Assert.Equal("Ana", RaceManager.Instance.Character1.data.playerName);
+		Assert.Same(ParseController.Instance.User, ParseUser.CurrentUser);
+		Assert.Equal("Cy", RaceManager.Instance.Character1.data.playerName);
 		Assert.Equal("Bo", RaceManager.Instance.Character2.data.playerName);
 		Assert.Equal(38000, RaceManager.Instance.Character2.data.time);
 
+		// Without the network the player's name can't be fetched, and the callback still comes.
 		SingleRaceHandleData loaded = new SingleRaceHandleData();
 		bool done = false;
+		ParseObject record = ParseObject.GetQuery("Race1").FirstAsync().Result;
+		Application.internetReachability = NetworkReachability.NotReachable;
+		loaded.GetFromParseObject(record, t => done = true);
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Assert.True(Host.FramesUntil(() => done));
+		Assert.Null(loaded.playerName);
+		done = false;
 		loaded.GetFromParseObject(ParseObject.GetQuery("Race1").FirstAsync().Result, t => done = true);
 		Assert.True(Host.FramesUntil(() => done));
 		Assert.Equal(new object[] { name, "FR", 36000, 1.25f, SingleRaceHandleData.Type.SwipeLeft },

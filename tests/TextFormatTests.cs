@@ -20,6 +20,11 @@ public class TextFormatTests
 		back.PopulateFromString(text);
 		Assert.Equal(2, back.GetCount());
 		Assert.Equal("Bo,2,400,FR", back.GetItem(1).ToString());
+
+		// A name with a comma keeps the other fields in their places.
+		var comma = new PlayerInfo();
+		comma.PopulateFromString(new PlayerInfo { playerName = "Li, Wei", rank = 3, highestScore = 200, coutryCode = "CN" }.ToString());
+		Assert.Equal(new object[] { "Li, Wei", 3, 200, "CN" }, new object[] { comma.playerName, comma.rank, comma.highestScore, comma.coutryCode });
 	}
 
 	[Fact]

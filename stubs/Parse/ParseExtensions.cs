@@ -8,11 +8,14 @@ namespace Parse
 		/// <summary>Loads the fields of a pointer read from another object, if not loaded yet.</summary>
 		public static Task<T> FetchIfNeededAsync<T>(this T obj) where T : ParseObject
 		{
-			if (!obj.isDataAvailable)
+			return ParseStore.Run(() =>
 			{
-				ParseStore.Fetch(obj);
-			}
-			return Task.FromResult(obj);
+				if (!obj.isDataAvailable)
+				{
+					ParseStore.Fetch(obj);
+				}
+				return obj;
+			});
 		}
 	}
 }

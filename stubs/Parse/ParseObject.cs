@@ -43,16 +43,19 @@ namespace Parse
 		/// <summary>Stores the fields (merged over the stored ones) and, first, any unsaved objects they point to.</summary>
 		public Task SaveAsync()
 		{
-			foreach (object value in data.Values)
+			return ParseStore.Run(() =>
 			{
-				ParseObject pointer = value as ParseObject;
-				if (pointer != null && pointer.ObjectId == null)
+				foreach (object value in data.Values)
 				{
-					pointer.SaveAsync();
+					ParseObject pointer = value as ParseObject;
+					if (pointer != null && pointer.ObjectId == null)
+					{
+						pointer.SaveAsync().GetAwaiter().GetResult();
+					}
 				}
-			}
-			ParseStore.Save(this);
-			return Task.CompletedTask;
+				ParseStore.Save(this);
+				return true;
+			});
 		}
 
 		public static ParseQuery<ParseObject> GetQuery(string className)

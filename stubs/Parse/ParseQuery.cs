@@ -16,22 +16,25 @@ namespace Parse
 		readonly List<Func<Dictionary<string, object>, bool>> filters;
 		readonly int skip;
 		readonly int limit;
+		/// <summary>The key the results are sorted by (ascending), or null for insertion order.</summary>
+		readonly string order;
 
-		public ParseQuery(string className) : this(className, new List<Func<Dictionary<string, object>, bool>>(), 0, DefaultLimit)
+		public ParseQuery(string className) : this(className, new List<Func<Dictionary<string, object>, bool>>(), 0, DefaultLimit, null)
 		{
 		}
 
-		ParseQuery(string className, List<Func<Dictionary<string, object>, bool>> filters, int skip, int limit)
+		ParseQuery(string className, List<Func<Dictionary<string, object>, bool>> filters, int skip, int limit, string order)
 		{
 			this.className = className;
 			this.filters = filters;
 			this.skip = skip;
 			this.limit = limit;
+			this.order = order;
 		}
 
 		ParseQuery<T> Where(Func<Dictionary<string, object>, bool> filter)
 		{
-			return new ParseQuery<T>(className, new List<Func<Dictionary<string, object>, bool>>(filters) { filter }, skip, limit);
+			return new ParseQuery<T>(className, new List<Func<Dictionary<string, object>, bool>>(filters) { filter }, skip, limit, order);
 		}
 
 		/// <summary>A null value matches rows where the key is missing or null.</summary>
@@ -57,12 +60,17 @@ namespace Parse
 
 		public ParseQuery<T> Skip(int count)
 		{
-			return new ParseQuery<T>(className, filters, skip + count, limit);
+			return new ParseQuery<T>(className, filters, skip + count, limit, order);
 		}
 
 		public ParseQuery<T> Limit(int count)
 		{
-			return new ParseQuery<T>(className, filters, skip, count);
+			return new ParseQuery<T>(className, filters, skip, count, order);
+		}
+
+		public ParseQuery<T> OrderBy(string key)
+		{
+			return new ParseQuery<T>(className, filters, skip, limit, key);
 		}
 
 		bool Matches(Dictionary<string, object> row)
@@ -73,24 +81,35 @@ namespace Parse
 		/// <summary>Counts every match; skip and limit do not apply.</summary>
 		public Task<int> CountAsync()
 		{
-			return Task.FromResult(ParseStore.Count(className, Matches));
+			return ParseStore.Run(() => ParseStore.Count(className, Matches));
 		}
 
+		/// <summary>Equal keys keep insertion order.</summary>
 		public Task<IEnumerable<T>> FindAsync()
 		{
-			IEnumerable<T> found = ParseStore.Find(className, Matches).Skip(skip).Take(limit).Cast<T>().ToList();
-			return Task.FromResult(found);
+			return ParseStore.Run(() =>
+			{
+				IEnumerable<ParseObject> found = ParseStore.Find(className, Matches);
+				if (order != null)
+				{
+					found = found.OrderBy(po => ParseStore.Get(po.data, order), Comparer<object>.Create((a, b) => ParseStore.Compare(a, b) ?? 0));
+				}
+				return (IEnumerable<T>)found.Skip(skip).Take(limit).Cast<T>().ToList();
+			});
 		}
 
 		/// <summary>Fails with a ParseException when nothing matches.</summary>
 		public Task<T> FirstAsync()
 		{
-			T first = Limit(1).FindAsync().Result.FirstOrDefault();
-			if (first == null)
+			return ParseStore.Run(() =>
 			{
-				return Task.FromException<T>(new ParseException("No results matched the query."));
-			}
-			return Task.FromResult(first);
+				T first = Limit(1).FindAsync().GetAwaiter().GetResult().FirstOrDefault();
+				if (first == null)
+				{
+					throw new ParseException("No results matched the query.");
+				}
+				return first;
+			});
 		}
 	}
 }

@@ -1,11 +1,13 @@
 // Stand-in for the Parse client SDK (the game's race-record backend): the store that replaces the
 // server, kept in one data file (GAME_PARSE_FILE, default ./parse.json) shared by every start on the
 // machine: each call reads the file, each change writes it back. Rows keep their insertion order.
+// Without the network (Application.internetReachability) every call fails, as a server call would.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -34,11 +36,28 @@ namespace Parse
 		/// <summary>Reads the file anew, so rows that other starts wrote are seen; pointers come back as unfetched objects.</summary>
 		static void Read()
 		{
+			if (UnityEngine.Application.internetReachability == UnityEngine.NetworkReachability.NotReachable)
+			{
+				throw new ParseException("The network is unreachable.");
+			}
 			classes = new Dictionary<string, List<Dictionary<string, object>>>();
 			if (!File.Exists(FilePath)) return;
 			foreach (JProperty c in JObject.Parse(File.ReadAllText(FilePath)).Properties())
 			{
 				classes[c.Name] = c.Value.Select(row => ((JObject)row).Properties().ToDictionary(f => f.Name, f => FromJson(f.Value))).ToList();
+			}
+		}
+
+		/// <summary>A call's result, or its failure in the task, as the SDK gives a server's error.</summary>
+		internal static Task<T> Run<T>(Func<T> call)
+		{
+			try
+			{
+				return Task.FromResult(call());
+			}
+			catch (ParseException e)
+			{
+				return Task.FromException<T>(e);
 			}
 		}
 

@@ -42,26 +42,32 @@ namespace Parse
 			{
 				return Task.FromCanceled(cancellationToken);
 			}
-			if (Query.WhereEqualTo("username", Username).CountAsync().Result > 0)
+			return ParseStore.Run(() =>
 			{
-				return Task.FromException(new ParseException("Account already exists for this username."));
-			}
-			SaveAsync();
-			data.Remove("password");
-			CurrentUser = this;
-			return Task.CompletedTask;
+				if (Query.WhereEqualTo("username", Username).CountAsync().GetAwaiter().GetResult() > 0)
+				{
+					throw new ParseException("Account already exists for this username.");
+				}
+				SaveAsync().GetAwaiter().GetResult();
+				data.Remove("password");
+				CurrentUser = this;
+				return true;
+			});
 		}
 
 		/// <summary>The stored user with that name and password becomes the current user; fails otherwise.</summary>
 		public static Task<ParseUser> LogInAsync(string username, string password)
 		{
-			ParseUser user = ParseStore.FindUser(username, password);
-			if (user == null)
+			return ParseStore.Run(() =>
 			{
-				return Task.FromException<ParseUser>(new ParseException("Invalid username/password."));
-			}
-			CurrentUser = user;
-			return Task.FromResult(user);
+				ParseUser user = ParseStore.FindUser(username, password);
+				if (user == null)
+				{
+					throw new ParseException("Invalid username/password.");
+				}
+				CurrentUser = user;
+				return user;
+			});
 		}
 	}
 }
