@@ -237,9 +237,8 @@ public class ChestPopup : UIBaseScreen
         }
 
 		// Waits 80% of the "down" clip before cross-fading, so the lid starts rising before the
-		// clip fully ends. This reads anim without a null check, so a chest prefab with no
-		// Animation throws here.
-		time = anim["down"].length * 0.8f;
+		// clip fully ends. A chest prefab with no Animation waits no time.
+		time = anim != null ? anim["down"].length * 0.8f : 0;
 
 		while (time > 0) 
 		{
@@ -254,7 +253,7 @@ public class ChestPopup : UIBaseScreen
 
 		// Only 40% of "up" is waited before rewards fly out, so they emerge while the lid is still
 		// opening.
-		time = anim["up"].length * 0.4f;
+		time = anim != null ? anim["up"].length * 0.4f : 0;
 		while (time > 0) 
 		{
 			time -= Time.deltaTime;

@@ -102,12 +102,14 @@ public class CopperChestHelp : MonoBehaviour {
 			tr.enabled = false;
 			// The tween stops mid-wobble, so the chest is set back upright.
 			bgSpr.transform.localRotation = UnityEngine.Quaternion.identity;
+			countDown.EndCount ();
 			countDown.StartCount( 2);
 			break;
 		case State.CountDown:
 			openBtn.SetActive (false);
 			viewBtn.SetActive (false);
 			countDown.gameObject.SetActive (true);
+			countDown.EndCount ();
 			countDown.StartCount( 0);
 			tr.Stop ();
 			tr.enabled = false;
@@ -135,9 +137,9 @@ public class CopperChestHelp : MonoBehaviour {
 	}
 
 	public void OnFreeViewClick() {
-		AndroidJavaClass cs = new AndroidJavaClass("com.adventure.accatrun.CatNewRun");
-		cs.CallStatic("onShowVideo");
-		GameDataInfo.Instance.OpenCopperChest ();
+		using (AndroidJavaClass cs = new AndroidJavaClass("com.adventure.accatrun.CatNewRun")) {
+			cs.CallStatic("onShowVideo");
+		}
 	}
 
 	void OnFreeView (AdEventType success, int id, string tag){

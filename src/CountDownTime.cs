@@ -141,8 +141,8 @@ public class CountDownTime : MonoBehaviour
 			timeSpan = GameDataInfo.Instance.CoppeFreeViewWaitingTime;
 
 		// Compares truncated seconds, so a 59.9 s and a 59.1 s reading both count as 59 and cause
-		// no refresh.
-		if ((int)timeSpan.TotalSeconds==(int)_totalSeconds)
+		// no refresh. An ended wait always goes on, since -0.5 s also truncates to 0.
+		if ((int)timeSpan.TotalSeconds==(int)_totalSeconds && timeSpan.Ticks > 0)
 			return;
 
         _totalSeconds = (int)timeSpan.TotalSeconds;

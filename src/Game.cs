@@ -174,10 +174,6 @@ public class Game : MonoBehaviour
                 SaveMeButton.ReviveGameSuc();
                 RiseSdk.Instance.UM_onEvent("ReviveGameNum", "UseADS");
             }
-            else if (type == 4)
-            {
-                GameDataInfo.Instance.OpenCopperChest();
-            }
         }
     }
 

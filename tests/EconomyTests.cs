@@ -141,6 +141,15 @@ public class EconomyTests
 		Assert.False(Shown("ChestPopup"));
 		Assert.DoesNotContain("Lable(Clone)", show);
 		Assert.Equal(0, UIModelController.Instance.CelebrationPopupAnchor.transform.childCount);
+
+		// A chest model without an Animation still ends its roll.
+		GameObject model = (GameObject)typeof(ChestPopup).GetField("copperChest", Any).GetValue(UIScreenController.Instance.transform.Find("ChestPopup").GetComponent<ChestPopup>());
+		UnityEngine.Object.DestroyImmediate(model.GetComponent<Animation>());
+		Run("send Copper OnOpenButtonClick");
+		Host.Frames(240);
+		Assert.Contains("TapToEnd(Clone)/Label: \"Tap To Continue\"", Host.Show());
+		Run("tap Skip");
+		Assert.False(Shown("ChestPopup"));
 	}
 
 	[Fact]
@@ -305,8 +314,22 @@ public class EconomyTests
 		Run("send \"UI Root\" GoBack");
 		OpenScreen("ChestScreen");
 		Assert.Contains("Copper/ViewButton", Host.Show());
+		// The tap only asks for the video; its finished video opens the chest, counting one view.
 		Run("tap Copper/ViewButton");
+		Assert.True(Data.CoppeFreeViewWaitingTime.Ticks < 0);
+		RiseSdk.Instance.ShowRewardAd(4);
+		Host.Frames(2);
+		Assert.True(Shown("ChestPopup"));
 		Assert.True(Data.CoppeFreeViewWaitingTime.TotalMinutes > 29);
+		object data = typeof(GameDataInfo).GetField("data", Any).GetValue(Data);
+		Assert.Equal(1, data.GetType().GetField("copperFreeViews").GetValue(data));
+		Run("send ChestPopup TapToEnd");
+		// The wait reads 0.5 s, then -0.5 s: the view button is back on that frame.
+		Pass("copperOpenTime", TimeSpan.FromMinutes(30) - TimeSpan.FromSeconds(0.5));
+		Host.Frames(1);
+		Pass("copperOpenTime", TimeSpan.FromSeconds(1));
+		Host.Frames(1);
+		Assert.Contains("Copper/ViewButton", Host.Show());
 		Pass("copperOpenTime", TimeSpan.FromHours(5));
 		Assert.Contains("ChestStatus/Opened/Free", Run("send \"UI Root\" GoBack"));
 		OpenScreen("ChestScreen");
