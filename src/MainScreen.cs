@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using Parse;
 
 public class MainScreen : UIBaseScreen
@@ -33,7 +34,7 @@ public class MainScreen : UIBaseScreen
         get
         {
             // With no saved value it defaults to now, so the first launch has no cooldown.
-            return PlayerPrefs.GetString("NextFreeTimeStr", DateTime.Now.ToString());
+            return PlayerPrefs.GetString("NextFreeTimeStr", DateTime.Now.ToString(CultureInfo.InvariantCulture));
         }
         set
         {
@@ -44,8 +45,8 @@ public class MainScreen : UIBaseScreen
 
     void Update()
     {
-        // Runs once per cooldown, because _isViewEnable stays true until the next ad closes. It
-        // also snaps the button back to its closed slide position.
+        // Runs once per cooldown, because _isViewEnable stays true until the next video finishes.
+        // It also snaps the button back to its closed slide position.
         if (IsCoolingDownOver() && !_isViewEnable)
         {
             _isViewEnable = true;
@@ -57,7 +58,7 @@ public class MainScreen : UIBaseScreen
 
     public static string GetCoolingDownTime()
     {
-        TimeSpan t = NextFreeDTime - DateTime.UtcNow;
+        TimeSpan t = NextFreeDTime - DateTime.Now;
         // Hours are dropped. For example, 2 min 5 s left gives "02:05".
         return string.Format("{0:D2}:{1:D2}", t.Minutes, t.Seconds);
     }
@@ -73,9 +74,9 @@ public class MainScreen : UIBaseScreen
 
     private void Awake()
     {
-        // Reads back the text written by SetFreeTime, using the same current-culture format as
-        // ToString.
-        NextFreeDTime = DateTime.Parse(NextFreeTimeStr);
+        // Reads back the text written by SetFreeTime, using the same invariant-culture format as
+        // ToString, so a changed device locale still reads it.
+        NextFreeDTime = DateTime.Parse(NextFreeTimeStr, CultureInfo.InvariantCulture);
     }
 
     void OnEnable()
@@ -97,7 +98,7 @@ public class MainScreen : UIBaseScreen
         }
         GameDataInfo.Instance.onPowerupAmountChanged += UpdatehelmLabel;
         // Removing before adding keeps one subscription even if OnEnable runs again, so a single
-        // closed ad grants one reward.
+        // finished video grants one reward.
         RiseSdkListener.OnRewardAdEvent -= this.OnFreeView;
         RiseSdkListener.OnRewardAdEvent += this.OnFreeView;
     }
@@ -110,14 +111,15 @@ public class MainScreen : UIBaseScreen
 
     void OnFreeView(RiseSdk.AdEventType type, int id, string tag)
     {
-        // Only the close of rewarded ad id 5 counts. Other ids and event types are ignored.
-        if (type == RiseSdk.AdEventType.RewardedAdClosed && id == 5)
+        // Only a finished reward video with id 5 counts. Other ids and event types are ignored.
+        if (type == RiseSdk.AdEventType.RewardAdShowFinished && id == 5)
         {
             // Clearing the flag hides the button until Update sees the cooldown end and restores
             // it.
             _isViewEnable = false;
             FreeRewardBtn.SetActive(false);
             SetFreeTime();
+            GameDataInfo.Instance.amountOfKeys++;
             FreeRewardManager.Instance.SetFreeRewardType(FreeRewardType.viewcoins, 300);
         }
     }
@@ -130,10 +132,10 @@ public class MainScreen : UIBaseScreen
         }
         if (UIScreenController.Instance.CheckNetwork())
         {
-            AndroidJavaClass cl1 = new AndroidJavaClass("com.adventure.accatrun.CatNewRun");
-            cl1.CallStatic("onShowVideo");
-            // The key count rises when the video is requested, not when it closes.
-            GameDataInfo.Instance.amountOfKeys++;
+            using (AndroidJavaClass cl1 = new AndroidJavaClass("com.adventure.accatrun.CatNewRun"))
+            {
+                cl1.CallStatic("onShowVideo");
+            }
         }
         else
         {
@@ -238,7 +240,7 @@ public class MainScreen : UIBaseScreen
         // Sets a three-minute cooldown. It is stored as local-time text so it survives a restart.
         NextFreeDTime = DateTime.Now.AddSeconds(180);
 
-        NextFreeTimeStr = NextFreeDTime.ToString();
+        NextFreeTimeStr = NextFreeDTime.ToString(CultureInfo.InvariantCulture);
     }
 
     public static void StartGame()

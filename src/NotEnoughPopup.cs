@@ -77,10 +77,11 @@ public class NotEnoughPopup : UIBaseScreen
             UIButtonChangeScreen uiBtn = GetComponentInChildren<UIButtonChangeScreen>();
             if (uiBtn == null)
             {
-                uiBtn = gameObject.AddComponent<UIButtonChangeScreen>();
+                uiBtn = buy.AddComponent<UIButtonChangeScreen>();
             }
             uiBtn.screenChangeType = UIButtonChangeScreen.ScreenChangeType.SwitchScreen;
-            uiBtn.ScreenNameToOpen = _popupData.gotoScreenName;
+            // With no popup data there is no screen to open, so the button stays on the top screen.
+            uiBtn.ScreenNameToOpen = _popupData != null ? _popupData.gotoScreenName : UIScreenController.Instance.GetTopScreenName();
             uiBtn.trigger = UIBasicButton.Trigger.OnClick;
         }
     }

@@ -165,6 +165,23 @@ public class EconomyTests
 		Run("tap FreeRewardPopup/Get");
 		Assert.Equal(12, Data.amountOfKeys);
 
+		// The free reward button's key comes with its finished video: not per tap, not unwatched.
+		Run("tap FreeRewardButton");
+		Run("tap FreeRewardButton");
+		Assert.Equal(12, Data.amountOfKeys);
+		RiseSdk.TestRewardAvailable = false;
+		try
+		{
+			RiseSdk.Instance.ShowRewardAd(5);
+			Host.Frames(2);
+		}
+		finally
+		{
+			RiseSdk.TestRewardAvailable = true;
+		}
+		Assert.False(Shown("FreeRewardPopup"));
+		Assert.Equal(12, Data.amountOfKeys);
+
 		RiseSdk.Instance.ShowRewardAd(5);
 		Host.Frames(2);
 		Assert.True(Shown("FreeRewardPopup"));
@@ -176,8 +193,20 @@ public class EconomyTests
 		Run("tap FreeRewardPopup/Get");
 		Assert.False(Shown("FreeRewardPopup"));
 		Assert.Equal(300, Data.amountOfCoins);
+		Assert.Equal(13, Data.amountOfKeys);
 		Run("send MainMenuUI FreeRewardOnClick");
-		Assert.Equal(12, Data.amountOfKeys);
+		Assert.Equal(13, Data.amountOfKeys);
+
+		// With no popup data the not-enough popup still shows; Cancel or Buy closes it in place.
+		InAppManager.instance.SetPopupData(null);
+		UIScreenController.Instance.PushPopup("NotEnoughPopup");
+		Assert.True(Shown("NotEnoughPopup"));
+		Run("tap NotEnoughPopup/Cancel");
+		Assert.False(Shown("NotEnoughPopup"));
+		UIScreenController.Instance.PushPopup("NotEnoughPopup");
+		Run("tap NotEnoughPopup/Buy");
+		Assert.False(Shown("NotEnoughPopup"));
+		Assert.Equal("MainMenuUI", UIScreenController.Instance.GetTopScreenName());
 	}
 
 	[Fact]

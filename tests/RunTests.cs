@@ -288,6 +288,12 @@ public class RunTests
 		Host.Frames(290);
 		Assert.True(Shown("SaveMePopup"));
 		Assert.True(Host.FramesUntil(() => Top == "EndlessGameoverUI", 30));
+
+		// Back in the menu, the popup's Buy leads to the chests again.
+		Host.Run("tap EndlessGameoverUI/HomeButton");
+		PurchaseHandler.Instance.PurchaseKeysIfNeeded(1);
+		Host.Run("tap NotEnoughPopup/Buy");
+		Assert.Equal("ChestScreen", Top);
 	}
 
 	[Fact]
