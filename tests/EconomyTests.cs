@@ -141,6 +141,15 @@ public class EconomyTests
 		Assert.False(Shown("ChestPopup"));
 		Assert.DoesNotContain("Lable(Clone)", show);
 		Assert.Equal(0, UIModelController.Instance.CelebrationPopupAnchor.transform.childCount);
+
+		// A chest model without an Animation still ends its roll.
+		GameObject model = (GameObject)typeof(ChestPopup).GetField("copperChest", Any).GetValue(UIScreenController.Instance.transform.Find("ChestPopup").GetComponent<ChestPopup>());
+		UnityEngine.Object.DestroyImmediate(model.GetComponent<Animation>());
+		Run("send Copper OnOpenButtonClick");
+		Host.Frames(240);
+		Assert.Contains("TapToEnd(Clone)/Label: \"Tap To Continue\"", Host.Show());
+		Run("tap Skip");
+		Assert.False(Shown("ChestPopup"));
 	}
 
 	[Fact]
@@ -156,6 +165,23 @@ public class EconomyTests
 		Run("tap FreeRewardPopup/Get");
 		Assert.Equal(12, Data.amountOfKeys);
 
+		// The free reward button's key comes with its finished video: not per tap, not unwatched.
+		Run("tap FreeRewardButton");
+		Run("tap FreeRewardButton");
+		Assert.Equal(12, Data.amountOfKeys);
+		RiseSdk.TestRewardAvailable = false;
+		try
+		{
+			RiseSdk.Instance.ShowRewardAd(5);
+			Host.Frames(2);
+		}
+		finally
+		{
+			RiseSdk.TestRewardAvailable = true;
+		}
+		Assert.False(Shown("FreeRewardPopup"));
+		Assert.Equal(12, Data.amountOfKeys);
+
 		RiseSdk.Instance.ShowRewardAd(5);
 		Host.Frames(2);
 		Assert.True(Shown("FreeRewardPopup"));
@@ -167,8 +193,20 @@ public class EconomyTests
 		Run("tap FreeRewardPopup/Get");
 		Assert.False(Shown("FreeRewardPopup"));
 		Assert.Equal(300, Data.amountOfCoins);
+		Assert.Equal(13, Data.amountOfKeys);
 		Run("send MainMenuUI FreeRewardOnClick");
-		Assert.Equal(12, Data.amountOfKeys);
+		Assert.Equal(13, Data.amountOfKeys);
+
+		// With no popup data the not-enough popup still shows; Cancel or Buy closes it in place.
+		InAppManager.instance.SetPopupData(null);
+		UIScreenController.Instance.PushPopup("NotEnoughPopup");
+		Assert.True(Shown("NotEnoughPopup"));
+		Run("tap NotEnoughPopup/Cancel");
+		Assert.False(Shown("NotEnoughPopup"));
+		UIScreenController.Instance.PushPopup("NotEnoughPopup");
+		Run("tap NotEnoughPopup/Buy");
+		Assert.False(Shown("NotEnoughPopup"));
+		Assert.Equal("MainMenuUI", UIScreenController.Instance.GetTopScreenName());
 	}
 
 	[Fact]
@@ -305,8 +343,22 @@ public class EconomyTests
 		Run("send \"UI Root\" GoBack");
 		OpenScreen("ChestScreen");
 		Assert.Contains("Copper/ViewButton", Host.Show());
+		// The tap only asks for the video; its finished video opens the chest, counting one view.
 		Run("tap Copper/ViewButton");
+		Assert.True(Data.CoppeFreeViewWaitingTime.Ticks < 0);
+		RiseSdk.Instance.ShowRewardAd(4);
+		Host.Frames(2);
+		Assert.True(Shown("ChestPopup"));
 		Assert.True(Data.CoppeFreeViewWaitingTime.TotalMinutes > 29);
+		object data = typeof(GameDataInfo).GetField("data", Any).GetValue(Data);
+		Assert.Equal(1, data.GetType().GetField("copperFreeViews").GetValue(data));
+		Run("send ChestPopup TapToEnd");
+		// The wait reads 0.5 s, then -0.5 s: the view button is back on that frame.
+		Pass("copperOpenTime", TimeSpan.FromMinutes(30) - TimeSpan.FromSeconds(0.5));
+		Host.Frames(1);
+		Pass("copperOpenTime", TimeSpan.FromSeconds(1));
+		Host.Frames(1);
+		Assert.Contains("Copper/ViewButton", Host.Show());
 		Pass("copperOpenTime", TimeSpan.FromHours(5));
 		Assert.Contains("ChestStatus/Opened/Free", Run("send \"UI Root\" GoBack"));
 		OpenScreen("ChestScreen");
