@@ -78,11 +78,18 @@ public class AttributeCellsHelp : MonoBehaviour {
 
 	public void UpdateAttributeCells(CurrentCharacter.CharacterAttribute[] attributes)
 	{
-		// InitAttributeCells must run first. The new max is set before OnUpdate so the redraw uses
-		// it.
+		// InitAttributeCells must run first. Each row takes the max of the attribute of its type,
+		// as the data array need not be in type order; the new max is set before OnUpdate so the
+		// redraw uses it.
 		for (int i = 0; i < attributeCount; i++)
 		{	
-			attributeCells[i].OnChangeValue(attributes[i].max);
+			for (int j = 0; j < attributeCount; j++)
+			{
+				if (attributes[j].type == (AttributeType)i)
+				{
+					attributeCells[i].OnChangeValue(attributes[j].max);
+				}
+			}
 			attributeCells[i].OnUpdate();
 		}
 	}

@@ -46,8 +46,12 @@ public class EconomyTests
 		Assert.Contains("CharacterScreen/PetName: \"Cat\"", Host.Show());
 		Assert.Contains("SelectButton(Clone)/Select/Label: \"Selected\"", Host.Show());
 
+		// The tiger's attributes out of type order: rows still show their own type's max (CM 6, FP 4).
+		Array.Reverse(Characters.characterData[Characters.CharacterType.tiger].attributes);
 		string show = Run("tap RightArrow");
 		Assert.Contains("PetName: \"Tiger\"", show);
+		Assert.Contains("00CM/Slot5: [attribute_slot_1]", show);
+		Assert.DoesNotContain("03FP/Slot4", show);
 		Assert.Contains("SelectButton(Clone)/Buy/Amount: \"1000\"", show);
 		Assert.Contains("Attributes/Mask", show);
 
