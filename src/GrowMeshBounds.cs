@@ -14,9 +14,9 @@ public class GrowMeshBounds : MonoBehaviour
     void Awake()
     {
         var mesh = GetComponent<MeshFilter>().sharedMesh;
-        mesh.RecalculateBounds();
         if (!grownMeshes.Contains(mesh))
         {
+            mesh.RecalculateBounds();
             mesh.bounds = new Bounds(mesh.bounds.center, mesh.bounds.extents * growFactor);
             grownMeshes.Add(mesh);
         }

@@ -141,6 +141,11 @@ public class RunTests
 		Assert.Equal(568, UIScreenController.Instance.root.manualHeight);
 		Transform[] pieces = Track.Instance.pieces;
 		Assert.Equal(new Vector3(150f, 25f, 1000f), pieces[0].GetComponent<MeshFilter>().sharedMesh.bounds.size);
+		// A second object on the same mesh keeps the grown bounds.
+		GameObject copy = new GameObject("PieceCopy");
+		copy.AddComponent<MeshFilter>().sharedMesh = pieces[0].GetComponent<MeshFilter>().sharedMesh;
+		copy.AddComponent<GrowMeshBounds>();
+		Assert.Equal(new Vector3(150f, 25f, 1000f), pieces[0].GetComponent<MeshFilter>().sharedMesh.bounds.size);
 		Assert.NotNull(pieces[0].Find("Glow").GetComponent<Glow>().meshRenderer);
 		StartRun();
 		// Past 40 units the piece behind the start is moved 4 pieces ahead, out of the laid range.
