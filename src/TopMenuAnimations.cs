@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Plays the idle clips one after another in random order, never repeating the clip that just
-/// played.
+/// played unless it is the only one.
 /// </summary>
 public class TopMenuAnimations : MonoBehaviour 
 {
@@ -114,6 +114,6 @@ public class TopMenuAnimations : MonoBehaviour
 
 	private bool Compare(AnimationClip clip)
 	{
-		return clip != selectClip;
+		return clip != selectClip || idelRummages.Count == 1;
 	}
 }

@@ -71,5 +71,14 @@ public class BootTests
 		Assert.Contains("UI Root/DailyRewardsPopup", Host.Show());
 		Animation character = Character.Instance.characterModel.characterAnimation;
 		Assert.True(character["idle_rummage"].enabled || character["idle_look"].enabled);
+
+		// With a single idle clip, that clip plays again once it ends (2 s).
+		TopMenuAnimations menu = Game.Instance.topMenu;
+		menu.StopPlayIdleRummagesAnimation();
+		Host.Frames(2);
+		menu.idelRummages.RemoveAt(1);
+		menu.StartPlayIdleRummagesAnimation();
+		Host.Frames(150);
+		Assert.True(character["idle_rummage"].enabled);
 	}
 }
