@@ -103,9 +103,8 @@ public class DebugData : MonoBehaviour
 
         try
         {
-            // An empty or non-numeric field yields 0, because TryParse sets result to 0 when it
-            // fails and does not throw.
-            int.TryParse(str, out result);
+            // An empty or non-numeric field keeps def, because int.Parse throws when it fails.
+            result = int.Parse(str);
         }
         catch
         {

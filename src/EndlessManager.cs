@@ -92,6 +92,7 @@ public class EndlessManager : BaseGameManager
         Game.Instance.topMenu.StopPlayIdleRummagesAnimation();
 
         isDead = false;
+        waitTimeBeforeScreen = 2;
 
         character.CharacterPickupParticleSystem.CoinEFX.transform.localPosition = PickupParticles.coinEfxOffset;
 
@@ -396,6 +397,7 @@ public class EndlessManager : BaseGameManager
         game.ChangeState(game.Running);
         canRevive = false;
         isDead = false;
+        waitTimeBeforeScreen = 2;
     }
 
     /// <summary>
