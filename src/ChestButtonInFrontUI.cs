@@ -14,14 +14,12 @@ public class ChestButtonInFrontUI : MonoBehaviour {
 	void OnEnable()
 	{
 		// Subscribes only while enabled, so a hidden button does not react to chest events.
-		GameDataInfo.Instance.OnOpenChestEvent = (System.Action)System.Delegate.Combine(GameDataInfo.Instance.OnOpenChestEvent,
-		                                                                                (System.Action)Show);
+		GameDataInfo.Instance.OnOpenChestEvent += Show;
 	}
 	
 	void OnDisable()
 	{
-		GameDataInfo.Instance.OnOpenChestEvent = (System.Action)System.Delegate.Remove(GameDataInfo.Instance.OnOpenChestEvent,
-		                                               												(System.Action)Show);
+		GameDataInfo.Instance.OnOpenChestEvent -= Show;
 	}
 
 	/// <summary>
