@@ -70,13 +70,13 @@ public class NotificationsObserver : MonoBehaviour
         Dictionary<string, object> dictionary = Json.Deserialize(payload) as Dictionary<string, object>;
         if (dictionary != null)
         {
-            object obj2;
-            dictionary.TryGetValue("title", out obj2);
-            string title = obj2 as string;
-            dictionary.TryGetValue("message", out obj2);
-            string message = obj2 as string;
-            dictionary.TryGetValue("type", out obj2);
-            string type = obj2 as string;
+            object value;
+            dictionary.TryGetValue(TITLE_DICT_KEY, out value);
+            string title = value as string;
+            dictionary.TryGetValue(MESSAGE_DICT_KEY, out value);
+            string message = value as string;
+            dictionary.TryGetValue(TYPE_DICT_KEY, out value);
+            string type = value as string;
             this.alertListeners(title, message, type, string.Empty);
         }
     }
