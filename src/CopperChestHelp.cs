@@ -59,11 +59,11 @@ public class CopperChestHelp : MonoBehaviour {
 	{
 		// Free view takes priority; the normal timer is checked only when free view is
 		// unavailable.
-		bool bool2 = GameDataInfo.Instance.CanOpenCopperChestWithFreeView();
-		if(bool2){
-			TimeSpan times2 = GameDataInfo.Instance.CoppeFreeViewWaitingTime;
+		bool canFreeView = GameDataInfo.Instance.CanOpenCopperChestWithFreeView();
+		if(canFreeView){
+			TimeSpan freeViewWaitingTime = GameDataInfo.Instance.CoppeFreeViewWaitingTime;
 
-			if(times2.Ticks > 0){
+			if(freeViewWaitingTime.Ticks > 0){
 				ChangeState(State.ViewCountDown);
 			}else {
 				ChangeState(State.View);
@@ -142,9 +142,9 @@ public class CopperChestHelp : MonoBehaviour {
 		}
 	}
 
-	void OnFreeView (AdEventType success, int id, string tag){
+	void OnFreeView (AdEventType type, int id, string tag){
 		// Only a finished reward video with this id opens the chest; other ad events are ignored.
-		if (success == AdEventType.RewardAdShowFinished && id == 4) {
+		if (type == AdEventType.RewardAdShowFinished && id == 4) {
 			Open ();
 		}
 	}
