@@ -157,19 +157,19 @@ public class Game : MonoBehaviour
         RiseSdkListener.OnPaymentEvent -= PayResult;
     }
 
-    public void OnFreeReward(RiseSdk.AdEventType b, int type, string tag)
+    public void OnFreeReward(RiseSdk.AdEventType type, int id, string tag)
     {
-        if (b == RiseSdk.AdEventType.REWARD_COMPLETED)
+        if (type == RiseSdk.AdEventType.REWARD_COMPLETED)
         {
-            if (type == 0)
+            if (id == 0)
             {
                 FreeRewardManager.Instance.SetFreeRewardType(FreeRewardType.viewcoins, 300);
             }
-            else if (type == 1)
+            else if (id == 1)
             {
                 FreeRewardManager.Instance.SetFreeRewardType(FreeRewardType.viewkeys, 2);
             }
-            else if (type == 2)
+            else if (id == 2)
             {
                 SaveMeButton.ReviveGameSuc();
                 RiseSdk.Instance.UM_onEvent("ReviveGameNum", "UseADS");
@@ -177,9 +177,9 @@ public class Game : MonoBehaviour
         }
     }
 
-    public void OnFreeReward(RiseSdk.AdEventType b, int type)
+    public void OnFreeReward(RiseSdk.AdEventType type, int id)
     {
-        OnFreeReward(b, type, "Default");
+        OnFreeReward(type, id, "Default");
     }
 
     public void PushHighscore(GameStats gameStats)
