@@ -83,16 +83,16 @@ public static class Chest
             IList<object> row = Json.Deserialize(json) as IList<object>;
 
             int j = 0;
-            PrizeEntry[] prizeEntriess = new PrizeEntry[row.Count];
-            foreach (string json_2 in row)
+            PrizeEntry[] prizeEntries = new PrizeEntry[row.Count];
+            foreach (string entryJson in row)
             {
                 PrizeEntry prizeEntry = new PrizeEntry();
                 // Parse fills the new instance in place and returns it, so the stored entry is
                 // that same object.
-                prizeEntriess[j] = prizeEntry.Parse(json_2);
+                prizeEntries[j] = prizeEntry.Parse(entryJson);
                 j++;
             }
-            _prizeTables[i] = prizeEntriess;
+            _prizeTables[i] = prizeEntries;
             i++;
         }
         return true;
