@@ -17,7 +17,7 @@ public class ParseController
 	{
         IvyCloud.Instance.GetUid();
         //向こうのプロパティが変わればこちらのプロパティも変わしていく
-        GameDataInfo.Instance.TopRunData.onCountryChange += new TopRunData.OnCountryChangedEvent(OnCountryChange);
+        GameDataInfo.Instance.TopRunData.onCountryChange += OnCountryChange;
 	}
 
     //指定されるクラスのオブジェクト数を非同期で取ることができます

@@ -136,7 +136,7 @@ public class TopRunManager : MonoBehaviour {
 		// With a null listener, the combined delegate is just the handler; otherwise the caller's
 		// listener runs first. This request is not tracked, so it never times out.
 		listener  += RequestCountryCodeListener;
-		StartCoroutine (IvyCloud.Instance.RequestCountryCode (null, new Action<string>(listener)));
+		StartCoroutine (IvyCloud.Instance.RequestCountryCode (null, listener));
 	}
 	public void GetServerTime(Action<string> listener = null){
 		RequestData data = FindRequesetData (IvyCloud.RequestCommand.GetServerTime);
@@ -146,7 +146,7 @@ public class TopRunManager : MonoBehaviour {
 			}
 		}
 		listener += GetServerTimeListener;
-		ResetRequestData (IvyCloud.RequestCommand.GetServerTime, IvyCloud.Instance.RequestServerSecTime (new Action<string>(listener)));
+		ResetRequestData (IvyCloud.RequestCommand.GetServerTime, IvyCloud.Instance.RequestServerSecTime (listener));
 	}
 	public void GetLeaderBoardCount(string rankTag ,  Action<string> listener = null ,string month = "" , string week = "" , string day = ""){
 		RequestData data = FindRequesetData (IvyCloud.RequestCommand.GetListCount);
@@ -161,7 +161,7 @@ public class TopRunManager : MonoBehaviour {
 
 	public void Register(string name , Action<string> listener = null){
 		listener  += RegisterListener;
-		ResetRequestData (IvyCloud.RequestCommand.Register, IvyCloud.Instance.RegisterUser (name, new Action<string>(listener)));
+		ResetRequestData (IvyCloud.RequestCommand.Register, IvyCloud.Instance.RegisterUser (name, listener));
 	}
 
     /// <summary>
