@@ -20,16 +20,14 @@ public class IvyHttpHelper : MonoBehaviour
     }
 
 
-    static IvyHttpHelper _Instance;
+    static IvyHttpHelper _instance;
     public static IvyHttpHelper Instance
     {
         get
         {
-            IvyHttpHelper _instance = _Instance;
             if (_instance == null)
             {
                 _instance = FindObjectOfType<IvyHttpHelper>() ?? new GameObject("HttpHelper").AddComponent<IvyHttpHelper>();
-                _Instance = _instance;
             }
             return _instance;
         }
@@ -37,9 +35,9 @@ public class IvyHttpHelper : MonoBehaviour
 
     void Awake()
     {
-        if (_Instance == null)
+        if (_instance == null)
         {
-            _Instance = this;
+            _instance = this;
         }
         DontDestroyOnLoad(gameObject);
     }
