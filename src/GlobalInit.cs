@@ -138,7 +138,7 @@ public class GlobalInit : MonoBehaviour
 		get
 		{
 			// Progress from 0 to 1; with 5 of 20 files done this is 0.25.
-			return (float)copyCount / (float)(2 * streamingNumber);
+			return (float)copyCount / (2 * streamingNumber);
 		}
 	}
 
