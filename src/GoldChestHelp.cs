@@ -6,13 +6,13 @@ public class GoldChestHelp : MonoBehaviour
     private UILabel price;
     public void Show()
     {
-        // Index 2 of Chest._chestData gives the gold price, the same entry OnBuyButtonClick
+        // The gold entry of Chest._chestData gives the price, the same entry OnBuyButtonClick
         // charges.
-        price.text = Chest._chestData[2].GetTotalPrice().ToString();
+        price.text = Chest._chestData[(int)Chest.Type.Gold].GetTotalPrice().ToString();
     }
     public void OnBuyButtonClick()
     {
-        var need = Chest._chestData[2].GetTotalPrice();
+        var need = Chest._chestData[(int)Chest.Type.Gold].GetTotalPrice();
 
         // When keys are short, no keys are taken and a key purchase is offered instead of opening
         // the chest.
