@@ -53,18 +53,18 @@ public class UpdateMedals
         {
         	// MiniJSON yields integers as long. Ranks 1-3 add gold, 4-10 silver and 11-20 bronze;
         	// rank 7 adds one silver, and rank 25 adds nothing.
-        	int tempO = (int)(long)tempDict["r"];
-        	if(tempO>0)
+        	int rank = (int)(long)tempDict["r"];
+        	if(rank>0)
         	{
-	            if (tempO > 0 && tempO <= 3)
+	            if (rank > 0 && rank <= 3)
 	            {
 					GameDataInfo.Instance.TopRunData.hasGoldMedal += 1;
 	            }
-	            else if (tempO > 3 && tempO <= 10)
+	            else if (rank > 3 && rank <= 10)
 	            {
 	                GameDataInfo.Instance.TopRunData.hasSliverMedal += 1;
 	            }
-	            else if (tempO > 10 && tempO <= 20)
+	            else if (rank > 10 && rank <= 20)
 	            {
 	                GameDataInfo.Instance.TopRunData.hasBronzeMedal += 1;
 	            }
