@@ -14,13 +14,13 @@ public class RacePorgress : MonoBehaviour
     UISprite bg;
 
     float x;
-    float height;
+    float width;
     float origin;
 
     void Awake()
     {
         origin = bg.transform.localPosition.y;
-        height = bg.width;
+        width = bg.width;
         x = bg.transform.localPosition.x;
 
         // The bar values are read first because SetPos uses them. It starts with every marker at
@@ -29,23 +29,23 @@ public class RacePorgress : MonoBehaviour
     }
 
     /// <summary>
-    /// Distances are scaled by raceLength and clamped to 0..1. A marker runs from -origin to height
-    /// - origin along x. For example, with length 1000, distance 250, height 400 and origin 50, the
+    /// Distances are scaled by raceLength and clamped to 0..1. A marker runs from -origin to width
+    /// - origin along x. For example, with length 1000, distance 250, width 400 and origin 50, the
     /// marker sits at x = 50.
     /// </summary>
     public void SetPos(float mine, float z1, float z2, int rank)
     {
         float val = mine / Record.Instance.raceLength;
         val = Mathf.Clamp01(val);
-        this.mine.transform.localPosition = new Vector3(val * height - origin, 0, 0);
+        this.mine.transform.localPosition = new Vector3(val * width - origin, 0, 0);
 
         val = z1 / Record.Instance.raceLength;
         val = Mathf.Clamp01(val);
-        other1.transform.localPosition = new Vector3(val * height - origin, 0, 0);
+        other1.transform.localPosition = new Vector3(val * width - origin, 0, 0);
 
         val = z2 / Record.Instance.raceLength;
         val = Mathf.Clamp01(val);
-        other2.transform.localPosition = new Vector3(val * height - origin, 0, 0);
+        other2.transform.localPosition = new Vector3(val * width - origin, 0, 0);
 
         this.rank.text = rank.ToString();
     }
