@@ -1,5 +1,4 @@
 using UnityEngine;
-using CurrentCharacter = Characters;
 
 /// <summary>
 /// One row of the panel: tier slots for a single attribute plus its upgrade button, redrawn after
@@ -30,7 +29,7 @@ public class AttributeCell : MonoBehaviour {
 
 	private bool _inited;
 
-	public void InitValue(CurrentCharacter.CharacterAttribute attribute)
+	public void InitValue(Characters.CharacterAttribute attribute)
 	{
 		max = attribute.max;
 		// max is capped at the slot count so the slot loops in OnUpdate stay inside the array.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CurrentCharacter = Characters;
 
 /// <summary>
 /// Builds one AttributeCell per attribute type for the character being shown, and shows the lock
@@ -16,12 +15,12 @@ public class AttributeCellsHelp : MonoBehaviour {
 	private int attributeCount = 4;
 
 
-	// init from CurrentCharacter.cs
+	// init from CharacterScreen.cs
 	public void InitAttributeCells()
 	{
 		attributeCells = new AttributeCell[attributeCount];
-		CurrentCharacter.CharacterType type = CurrentCharacter.characterOrder[GameDataInfo.Instance.currentCharacter];
-		CurrentCharacter.CharacterAttribute[] attributes = CurrentCharacter.characterData[type].attributes;
+		Characters.CharacterType type = Characters.characterOrder[GameDataInfo.Instance.currentCharacter];
+		Characters.CharacterAttribute[] attributes = Characters.characterData[type].attributes;
 		// Rows are indexed by AttributeType values 0 to 3, so the character must define exactly
 		// four attributes; otherwise no rows are built.
 		if (attributes.Length != attributeCount)
@@ -29,7 +28,7 @@ public class AttributeCellsHelp : MonoBehaviour {
 			Debug.LogError(string.Format("The Length of CharacterType:{0}'s attributes is not equal of {1}", type, attributeCount));
 			return;
 		}
-		CurrentCharacter.CharacterAttribute tempCharacterAttribute = null;
+		Characters.CharacterAttribute tempCharacterAttribute = null;
 		GameObject tempGo = null;
 		AttributeCell tempAttributeCell = null;
 		AttributeType tempAttributeType = AttributeType.NOTSET;
@@ -65,18 +64,18 @@ public class AttributeCellsHelp : MonoBehaviour {
 		maskGo.SetActive(!GameDataInfo.Instance.IsCharacterTypeUnlock(type));
 	}
 
-	public void UpdateAttributeCells(CurrentCharacter.CharacterType type)
+	public void UpdateAttributeCells(Characters.CharacterType type)
 	{
-		CurrentCharacter.CharacterAttribute[] attributes = CurrentCharacter.characterData[type].attributes;
+		Characters.CharacterAttribute[] attributes = Characters.characterData[type].attributes;
 		UpdateAttributeCells(attributes);
 	}
 
-	public void UpdateMask(CurrentCharacter.CharacterType type)
+	public void UpdateMask(Characters.CharacterType type)
 	{
 		maskGo.SetActive(!GameDataInfo.Instance.IsCharacterTypeUnlock(type));
 	}
 
-	public void UpdateAttributeCells(CurrentCharacter.CharacterAttribute[] attributes)
+	public void UpdateAttributeCells(Characters.CharacterAttribute[] attributes)
 	{
 		// InitAttributeCells must run first. Each row takes the max of the attribute of its type,
 		// as the data array need not be in type order; the new max is set before OnUpdate so the
