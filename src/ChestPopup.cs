@@ -36,7 +36,7 @@ public class ChestPopup : UIBaseScreen
 	[SerializeField]
 	private GameObject tapToEnd;
 
-	private GameObject tmp;
+	private GameObject labelHolder;
 
 	private bool isPlaying;
 
@@ -143,25 +143,25 @@ public class ChestPopup : UIBaseScreen
 
 		Transform[] rewards = new Transform[prize.entries.Length];
 
-		// temp keeps its last value when a powerup or token subtype matches no branch, so that
-		// entry reuses the previous reward's model.
-		GameObject temp = coin;
+		// rewardPrefab keeps its last value when a powerup or token subtype matches no branch, so
+		// that entry reuses the previous reward's model.
+		GameObject rewardPrefab = coin;
 		UILabel[] lbls = new UILabel[prize.entries.Length];
 
 		
 		// Labels and the tap prompt live under this holder on the 2D overlay camera, so Clear can
 		// remove them all with one Destroy. The kinematic Rigidbody and UIPanel let NGUI draw and
 		// hit-test the children.
-		tmp = new GameObject ();
-		tmp.transform.parent = UIScreenController.Instance.CameraOverlay2d.transform;
-		tmp.transform.localScale = Vector3.one;
-		tmp.AddComponent<Rigidbody> ().isKinematic = true;
-		tmp.AddComponent<UIPanel> ();
+		labelHolder = new GameObject ();
+		labelHolder.transform.parent = UIScreenController.Instance.CameraOverlay2d.transform;
+		labelHolder.transform.localScale = Vector3.one;
+		labelHolder.AddComponent<Rigidbody> ().isKinematic = true;
+		labelHolder.AddComponent<UIPanel> ();
 
 
 		for (int i = 0; i < prize.entries.Length; i++) 
 		{
-			UILabel lbl = NGUITools.AddChild (tmp, Lable).GetComponent<UILabel>();
+			UILabel lbl = NGUITools.AddChild (labelHolder, Lable).GetComponent<UILabel>();
 			// Random.Range with ints excludes the upper bound, so +1 makes max reachable. For
 			// min=2, max=5 the result is 2..5.
 			int iNum = Random.Range (prize.entries [i].min, prize.entries [i].max + 1);
@@ -172,56 +172,56 @@ public class ChestPopup : UIBaseScreen
 			switch (prize.entries [i].itemType) 
 			{
 			case CelebrationRewardType.coins:
-				temp = coin;
+				rewardPrefab = coin;
 				GameDataInfo.Instance.amountOfCoins += iNum;
 				break;
 				
 			case CelebrationRewardType.keys:
-				temp = key;
+				rewardPrefab = key;
 				GameDataInfo.Instance.amountOfKeys += iNum;
 				break;
 				
 			case CelebrationRewardType.powerup:
 				if (prize.entries [i].propType == PropType.scorebooster) 
 				{
-					temp = scoreboost;
+					rewardPrefab = scoreboost;
 				}
 				else if (prize.entries [i].propType == PropType.headsprint) 
 				{
-					temp = startprint;
+					rewardPrefab = startprint;
 				}
 
                 GameDataInfo.Instance.IncreaseUpgradeAmount(prize.entries [i].propType, iNum);
 				break;
 				
 			case CelebrationRewardType.fragment:
-				temp = fragment;
+				rewardPrefab = fragment;
 				GameDataInfo.Instance.amountOfFragments += iNum;
 				break;
 			
 			case CelebrationRewardType.AttributeToken:
 				if(prize.entries [i].upgradeTokenType == AttributeType.CM)
 				{
-					temp = cm;
+					rewardPrefab = cm;
 				}
 				else if(prize.entries [i].upgradeTokenType == AttributeType.DM)
 				{
-					temp = ds;
+					rewardPrefab = ds;
 				}
 				else if(prize.entries [i].upgradeTokenType == AttributeType.DC)
 				{
-					temp = dc;
+					rewardPrefab = dc;
 				}
 				else if(prize.entries [i].upgradeTokenType == AttributeType.FP)
 				{
-					temp = fp;
+					rewardPrefab = fp;
 				}
 				
 				GameDataInfo.Instance.IncreaseAttributeTokensAmount(prize.entries[i].upgradeTokenType, iNum);
 				break;
 			}
 
-			rewards [i] = NGUITools.AddChild (UIModelController.Instance.CelebrationPopupAnchor, temp).transform;
+			rewards [i] = NGUITools.AddChild (UIModelController.Instance.CelebrationPopupAnchor, rewardPrefab).transform;
 			Utility.SetLayerRecursively(rewards [i], UIModelController.Instance.CelebrationPopupAnchor.layer);
 			rewards [i].localPosition = Vector3.zero;
 			rewards [i].localScale = Vector3.zero;
@@ -297,18 +297,18 @@ public class ChestPopup : UIBaseScreen
 		
 		skipCollider.enabled = true;
 
-		Transform tap = NGUITools.AddChild (tmp, tapToEnd).transform;
+		Transform tap = NGUITools.AddChild (labelHolder, tapToEnd).transform;
 		tap.GetComponentInChildren<UILabel> ().text = "Tap To Continue";
 		tap.localPosition = Vector3.down * 100f;
 
-		Utility.SetLayerRecursively (tmp.transform, UIScreenController.Instance.CameraOverlay2d.gameObject .layer);		
+		Utility.SetLayerRecursively (labelHolder.transform, UIScreenController.Instance.CameraOverlay2d.gameObject .layer);		
 	}
 
 	void Clear()
 	{
         UIModelController.Instance.ClearModels();
 
-		Destroy (tmp);
+		Destroy (labelHolder);
 
 		UIScreenController.Instance.ClosePopup (null);
 	}
