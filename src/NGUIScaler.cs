@@ -2,10 +2,10 @@ using UnityEngine;
 
 [RequireComponent(typeof(UIRoot))]
 public class NGUIScaler : MonoBehaviour {
-    UIRoot UIRoot;
+    UIRoot uiRoot;
 
 	void Awake () {
-		UIRoot = gameObject.GetComponent<UIRoot>();
+		uiRoot = gameObject.GetComponent<UIRoot>();
 
 		// Keeps a 320-wide design. For example, 640x1136 gives 1136 / 2 = 568 as the manual
 		// height.
@@ -15,12 +15,12 @@ public class NGUIScaler : MonoBehaviour {
 			{
 				float convertScale = (Screen.width / 320f);
 				float UIHeight = Screen.height / convertScale;
-				UIRoot.manualHeight = (int)UIHeight;
+				uiRoot.manualHeight = (int)UIHeight;
 			}
 		} 
 		else 
 		{
-			UIRoot.manualHeight = 480;
+			uiRoot.manualHeight = 480;
 		}
 	}
 }
