@@ -137,8 +137,8 @@ public class CopperChestHelp : MonoBehaviour {
 	}
 
 	public void OnFreeViewClick() {
-		using (AndroidJavaClass cs = new AndroidJavaClass("com.adventure.accatrun.CatNewRun")) {
-			cs.CallStatic("onShowVideo");
+		using (AndroidJavaClass javaClass = new AndroidJavaClass("com.adventure.accatrun.CatNewRun")) {
+			javaClass.CallStatic("onShowVideo");
 		}
 	}
 

@@ -132,9 +132,9 @@ public class MainScreen : UIBaseScreen
         }
         if (UIScreenController.Instance.CheckNetwork())
         {
-            using (AndroidJavaClass cl1 = new AndroidJavaClass("com.adventure.accatrun.CatNewRun"))
+            using (AndroidJavaClass javaClass = new AndroidJavaClass("com.adventure.accatrun.CatNewRun"))
             {
-                cl1.CallStatic("onShowVideo");
+                javaClass.CallStatic("onShowVideo");
             }
         }
         else

@@ -25,8 +25,8 @@ public class NotEnoughPopup : UIBaseScreen
         // The key is granted right after asking the Android side to show the video. With no
         // network, NoNetworkPopup is shown instead.
         if (UIScreenController.Instance.CheckNetwork ()) {
-            AndroidJavaClass cs = new AndroidJavaClass("com.adventure.accatrun.CatNewRun");
-            cs.CallStatic("onShowVideo");
+            AndroidJavaClass javaClass = new AndroidJavaClass("com.adventure.accatrun.CatNewRun");
+            javaClass.CallStatic("onShowVideo");
             GameDataInfo.Instance.amountOfKeys += 1;
             if (UIScreenController.isInstanced) {
                 UIScreenController.Instance.ClosePopup (null);
