@@ -159,8 +159,7 @@ public class TopRunScrollView : MonoBehaviour
 	/// </summary>
 	private RankCell InstantCell<T> (GameObject prefab , GameObject parent) where T : RankCell
 	{
-		GameObject tempGo = null;
-		tempGo = GameObject.Instantiate (prefab) as GameObject;
+		GameObject tempGo = GameObject.Instantiate (prefab);
 		tempGo.transform.parent = parent.transform;
 		tempGo.transform.localPosition = Vector3.zero;
 		tempGo.transform.localScale = Vector3.one;
