@@ -119,10 +119,10 @@ public class SingleRaceHandleData
             }
             else
             {
-                var query_objs = t.Result;
+                var records = t.Result;
                 // Only the first record this user has in the rankTag table is updated. A new
                 // record is created only when none is found, so each save reuses one row per user.
-                foreach (ParseObject obj in query_objs)
+                foreach (ParseObject obj in records)
                 {
                     if (po == null)
                     {
