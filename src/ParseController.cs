@@ -85,8 +85,8 @@ public class ParseController
     {
         //まずはユーザーネームを作る
         DateTime date = DateTime.UtcNow;
-        var val = new System.Random((int)date.Ticks);
-        string username = "Player" + val.Next(10, 99) + val.Next(10, 99) + val.Next(10, 99);
+        var random = new System.Random((int)date.Ticks);
+        string username = "Player" + random.Next(10, 99) + random.Next(10, 99) + random.Next(10, 99);
 
         user = new ParseUser()
         {
@@ -117,8 +117,8 @@ public class ParseController
         catch //用戶名重複了
         {
             source.Cancel();
-            val = new System.Random((int)DateTime.UtcNow.Ticks);
-            user.Username = "Player" + val.Next(10, 99) + val.Next(10, 99) + val.Next(10, 99);
+            random = new System.Random((int)DateTime.UtcNow.Ticks);
+            user.Username = "Player" + random.Next(10, 99) + random.Next(10, 99) + random.Next(10, 99);
 
             source = new CancellationTokenSource();
             t = user.SignUpAsync(source.Token);
