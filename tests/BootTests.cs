@@ -38,7 +38,7 @@ public static class Play
 	}
 }
 
-// Jobs 1 and 2: boot and the main menu.
+// Boot and the main menu.
 [Collection("engine")]
 public class BootTests
 {

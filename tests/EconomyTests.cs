@@ -4,8 +4,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Jobs 6, 7, 8, 13, 14, 15, 18: characters, chests, chest popup, purchases and rewards, daily
-// landing, debug panel, chest tables; then the rules they rest on.
+// Characters, chests, chest popup, purchases and rewards, daily landing, debug panel, chest
+// tables; then the rules they rest on.
 [Collection("engine")]
 public class EconomyTests
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 16: the notifications observer hands a JSON payload to its listeners.
+// The notifications observer hands a JSON payload to its listeners.
 [Collection("engine")]
 public class NotificationsTests
 {

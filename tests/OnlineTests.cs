@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Jobs 9, 10 and 11: the rank screen, the leaderboard client and the weekly medals, against the server stand-in.
+// The rank screen, the leaderboard client and the weekly medals, against the server stand-in.
 [Collection("engine")]
 public class OnlineTests : IDisposable
 {

@@ -6,7 +6,7 @@ using Parse;
 using UnityEngine;
 using Xunit;
 
-// Jobs 5 and 12: races against two ghosts, race records on Parse.
+// Races against two ghosts, race records on Parse.
 [Collection("engine")]
 public class RaceTests
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 3, 4 and 17: the endless run, its hits, deaths and revives, and the track behaviours.
+// The endless run, its hits, deaths and revives, and the track behaviours.
 [Collection("engine")]
 public class RunTests
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Job 19: the text formats of PlayerInfo, TopRunListAdapter and CharacterTheme colours.
+// The text formats of PlayerInfo, TopRunListAdapter and CharacterTheme colours.
 public class TextFormatTests
 {
 	[Fact]
