@@ -84,9 +84,7 @@ public class ParseController
     public Task RegisterUser(string country = "NOTSET")
     {
         //まずはユーザーネームを作る
-        DateTime date = DateTime.UtcNow;
-        var random = new System.Random((int)date.Ticks);
-        string username = "Player" + random.Next(10, 99) + random.Next(10, 99) + random.Next(10, 99);
+        string username = NewUsername();
 
         user = new ParseUser()
         {
@@ -109,22 +107,29 @@ public class ParseController
                 {
                     return s;
                 }
-                var again = new System.Random((int)DateTime.UtcNow.Ticks);
-                user.Username = "Player" + again.Next(10, 99) + again.Next(10, 99) + again.Next(10, 99);
+                user.Username = NewUsername();
                 return user.SignUpAsync();
             }).Unwrap();
         }
         catch //用戶名重複了
         {
             source.Cancel();
-            random = new System.Random((int)DateTime.UtcNow.Ticks);
-            user.Username = "Player" + random.Next(10, 99) + random.Next(10, 99) + random.Next(10, 99);
+            user.Username = NewUsername();
 
             source = new CancellationTokenSource();
             t = user.SignUpAsync(source.Token);
         }
         
         return t;
+    }
+
+    /// <summary>
+    /// "Player" and three random two-digit numbers, seeded by the clock
+    /// </summary>
+    private static string NewUsername()
+    {
+        var random = new System.Random((int)DateTime.UtcNow.Ticks);
+        return "Player" + random.Next(10, 99) + random.Next(10, 99) + random.Next(10, 99);
     }
 
     private void RegisterContinueWith(Task task)
